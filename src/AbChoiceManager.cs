@@ -93,7 +93,7 @@ public class AbChoiceManager
         // Reads defaultPlane from the plane experiment, with the listed string as the fallback
         // value.
         FactorManager.Instance.planes =
-            e?.GetStringValue("defaultPlane", "PlaneNode0_1|PlaneNode1|PlaneNode2|PlaneNode3");
+            e?.GetStringValue("defaultPlane", "PlaneNode0_1|PlaneNode1|PlaneNode2|PlaneNode3|PlaneNode4");
         // planes is split on '|' in order: "A|B" gives ["A", "B"].
         FactorManager.Instance.planeList = FactorManager.Instance.planes.Split("|").ToList();
         Debug.Log(e);

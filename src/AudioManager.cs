@@ -21,6 +21,7 @@ public class AudioManager : MonoBehaviour
         // Looping source kept apart from the effect pool.
         bgmAS = gameObject.AddComponent<AudioSource>();
         bgmAS.loop = true;
+        setHuoJian();
     }
 
     private async Task setHuoJian()
@@ -251,6 +252,7 @@ public class AudioManager : MonoBehaviour
 
     public void setBGMVolume()
     {
+        bgmAS.volume = gm.account.musicVolume;
     }
 
     /// <summary>

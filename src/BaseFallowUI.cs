@@ -24,6 +24,7 @@ public class BaseFallowUI : MonoBehaviour
         {
             return;
         }
+        transform.position = sm.camera.WorldPointToUIPoint(pos.position);
     }
     public void clear()
     {

@@ -80,6 +80,7 @@ public class GamePanel : BasePanel {
 
         lbl_gold = SMTool.Find<Text>(gameObject, "lbl_gold");
         lbl_gold_add = SMTool.Find<TextMeshProUGUI>(gameObject, "lbl_gold_add");
+        lbl_Diamond = SMTool.Find<TextMeshProUGUI>(gameObject, "lbl_Diamond");
         goldNode = lbl_gold.transform.parent.gameObject;
 
         btn_ready = SMTool.click(gameObject, "btn_ready", readyClick, ButtonSoundType.Click);
@@ -137,6 +138,7 @@ public class GamePanel : BasePanel {
         bottonright = SMTool.Find(rootNode, "bottonright");
 
         refreshMoney();
+        refreshDiamond();
         setType( GameState. Wait);
         // Update does nothing until this is set, so no widget it touches is used before it has
         // been found.
@@ -412,6 +414,7 @@ public class GamePanel : BasePanel {
 
     public void refreshDiamond()
     {
+        lbl_Diamond.text = SMMath.numToStrKM(gm.playerData.ItemCount(ItemId.Diamond), 2);
     }
 
     public void refreshBuff() {
@@ -448,7 +451,7 @@ public class GamePanel : BasePanel {
         var y2 = SMRand.randFloat(topleft.transform.position.y, bottonleft.transform.position.y);
         var x1 = topleft.transform.position.x;
         var x2 = topright.transform.position.x;
-        if (SMRand.randInt(0, 1) == 1) {
+        if (SMRand.randInt(0, 2) == 1) {
             pos1 = new Vector3(x1, y1);
             pos2 = new Vector3(x2, y2);
             return;

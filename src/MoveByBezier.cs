@@ -25,7 +25,7 @@ public class MoveByBezier : MonoBehaviour
     // Each segment gets an equal share of the total time, e.g. 1 second over 8 points is 0.125
     // seconds per segment. A lineCountNum of zero gives an infinite time.
     this.perPointMoveTime = alltime / lineCountNum;
-    this.itemMoveIndex = 0;
+    this.itemMoveIndex = -1;
     for (int index = 0; index < this.linePathCount; ++index)
     {
       // Sampling starts at t = 1/n rather than 0, so the first stored point is already off the
@@ -54,8 +54,8 @@ public class MoveByBezier : MonoBehaviour
   }
 
   /// <summary>
-  /// itemMoveIndex starts at 0 and is incremented before use, so the tween toward point 0 is never
-  /// started and the object jumps straight to the segment toward point 1.
+  /// itemMoveIndex starts at -1 and is incremented before use, so the first segment goes toward
+  /// point 0.
   /// </summary>
   private void itemMoveByParabolaLocal()
   {
@@ -110,7 +110,7 @@ public class MoveByBezier : MonoBehaviour
     LinePathPosArr = sm.pool.GetListV3();
     linePathCount = lineCountNum;
     perPointMoveTime = alltime / (float)lineCountNum;
-    itemMoveIndex = 0;
+    itemMoveIndex = -1;
     for (int index = 0; index < linePathCount; ++index)
     {
       float t = (float)(index + 1) / (float)linePathCount;

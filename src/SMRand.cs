@@ -14,9 +14,8 @@ public class SMRand
     }
 
     /// <summary>
-    /// Each slot swaps with a random index in [0, Count - 2], because Next excludes its upper
-    /// bound. The last element therefore never moves into an earlier slot by its own draw, and the
-    /// order is not uniform. The list is shuffled in place and also returned.
+    /// Each slot swaps with a random index in [0, Count - 1]; Next excludes its upper bound. The
+    /// list is shuffled in place and also returned.
     /// </summary>
     public static List<T> shuffle<T>(List<T> list)
     {
@@ -24,7 +23,7 @@ public class SMRand
         var x = 0;
         for (var i = 0; i < list.Count; i++)
         {
-            x = random.Next(0, list.Count - 1);
+            x = random.Next(0, list.Count);
             if (x != i)
             {
                 T temp = list[i];

@@ -45,7 +45,7 @@ public class SMResAni
   {
     this.curCount = gm.playerData.ItemCount(this.itemId);
     //得到对应数据表
-    Res_Item itemdata = gm.tbl.cfg.Getitem((int)this.itemId);
+    com.SelveLia.proto.itemConfig itemdata = gm.tbl.cfg.Getitem((int)this.itemId);
 
     this.prefabPath = itemdata.pre_name;
     // Only Gold and Diamond set endPos. For any other id, endPos keeps its previous value.
@@ -79,9 +79,9 @@ public class SMResAni
 
     int count = this.addCount;
     var resItemCountOne = new System.Collections.Generic.List<int>();
-    // Gives an equal share to every icon but the last, which is given the full addCount. For 25
-    // across 10 icons, each of the first 9 gets 2 and the last gets 25. Only curCount uses these
-    // shares. The item grant always uses addCount.
+    // Gives an equal share to every icon but the last, which is given what is left. For 25 across
+    // 10 icons, each of the first 9 gets 2 and the last gets 7. Only curCount uses these shares.
+    // The item grant always uses addCount.
     for (int index = 0; index < resItemCount - 1; ++index)
     {
       int num = this.addCount / resItemCount;
@@ -89,7 +89,7 @@ public class SMResAni
       resItemCountOne.Add(num);
     }
 
-    resItemCountOne.Add(this.addCount);
+    resItemCountOne.Add(count);
     int curNum = 0;
     bool isaddRes = true;
     for (int i = 0; i < resItemCount; ++i)

@@ -7,6 +7,12 @@ public class SideBarPanel : BasePanel
 
     public override void init()
     {
+        base.init();
+        btn_close = SMTool.click(gameObject, "btn_close", closeClick, ButtonSoundType.Click);
+        btn_reward = SMTool.click(gameObject, "btn_reward", rewardClick, ButtonSoundType.Click);
+        btn_goSide = SMTool.click(gameObject, "btn_goSide", goSideClick, ButtonSoundType.Click);
+        btn_reward_ks = SMTool.click(gameObject, "btn_reward_ks", rewardClick, ButtonSoundType.Click);
+        btn_goSide_ks = SMTool.click(gameObject, "btn_goSide_ks", goSideClick, ButtonSoundType.Click);
     }
     public override void show()
     {

@@ -340,7 +340,7 @@ public class StageItem : MonoBehaviour
     }
     /// <summary>
     /// This is not awaited by its callers. While the A/B choice is not initialised it schedules a
-    /// retry every 0.1 s, but it does not return. The code below still runs on this call too.
+    /// retry every 0.1 s and returns; the retry does the work.
     /// </summary>
     async private Task changePlane()
     {
@@ -351,6 +351,7 @@ public class StageItem : MonoBehaviour
             {
                 changePlane();
             }, 0.1f);
+            return;
         }
         GameObject prePlane = planeNode;
         // The new prefab is created before the previous one is destroyed further down. The plane

@@ -1,0 +1,501 @@
+// Stand-in for Unity's player loop: the world of scene objects, MonoBehaviour messages, coroutines,
+// deferred destroy, the frame loop on simulated time (Stubs.Player) that the host and the tests drive,
+// and the static services that go with it (Time, Debug, Application, Screen, Input, PlayerPrefs).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Stubs
+{
+    /// <summary>Runs awaited continuations on the frame loop, as Unity's own context does.</summary>
+    public class FrameContext : SynchronizationContext
+    {
+        internal readonly Queue<(SendOrPostCallback, object)> queue = new Queue<(SendOrPostCallback, object)>();
+        public override void Post(SendOrPostCallback d, object state) { lock (queue) queue.Enqueue((d, state)); }
+        public override void Send(SendOrPostCallback d, object state) => d(state);
+        internal void Drain()
+        {
+            for (int guard = 0; guard < 100000; guard++)
+            {
+                (SendOrPostCallback d, object s) item;
+                lock (queue) { if (queue.Count == 0) return; item = queue.Dequeue(); }
+                try { item.d(item.s); } catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+    }
+
+    internal static class World
+    {
+        internal static readonly List<GameObject> roots = new List<GameObject>();
+        internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal static readonly List<(float at, Action act)> timers = new List<(float, Action)>();
+        internal static readonly List<Object> toDestroy = new List<Object>();
+        internal static readonly List<Func<bool>> pending = new List<Func<bool>>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+
+        internal static void Reset()
+        {
+            roots.Clear(); behaviours.Clear(); coroutines.Clear(); timers.Clear(); toDestroy.Clear(); pending.Clear();
+        }
+
+        internal static IEnumerable<GameObject> AllObjects() => roots.ToList().SelectMany(r => r.Tree(true));
+
+        internal static MethodInfo FindMethod(Type t, string name)
+        {
+            if (methods.TryGetValue((t, name), out var m)) return m;
+            for (var bt = t; bt != null && bt != typeof(MonoBehaviour) && m == null; bt = bt.BaseType)
+                m = bt.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                      .FirstOrDefault(x => x.Name == name);
+            return methods[(t, name)] = m;
+        }
+
+        internal static object Call(MonoBehaviour mb, MethodInfo m, object[] args)
+        {
+            try
+            {
+                var r = m.Invoke(mb, args);
+                if (r is IEnumerator e) StartCoroutine(mb, e);
+                return r;
+            }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            return null;
+        }
+
+        internal static void Message(MonoBehaviour mb, string name, params object[] args)
+        {
+            var m = FindMethod(mb.GetType(), name);
+            if (m != null) Call(mb, m, m.GetParameters().Length == 0 ? null : args);
+        }
+
+        /// <summary>A new live component: Awake and OnEnable at once when its object is active.</summary>
+        internal static void Added(Component c)
+        {
+            if (c is not MonoBehaviour mb) return;
+            behaviours.Add(mb);
+            if (mb.gameObject.activeInHierarchy) Wake(mb);
+        }
+
+        static void Wake(MonoBehaviour mb)
+        {
+            if (!mb.awoken) { mb.awoken = true; Message(mb, "Awake"); }
+            if (mb.enabled && mb) Message(mb, "OnEnable");
+        }
+
+        internal static void ActivationChanged(GameObject go, bool nowActive)
+        {
+            foreach (var g in go.Tree(false).ToList())
+                foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
+                {
+                    if (nowActive) Wake(mb);
+                    else if (mb.enabled && mb.awoken) Message(mb, "OnDisable");
+                }
+            if (!nowActive) foreach (var c in coroutines) if (!c.owner.gameObject.activeInHierarchy) c.done = true;
+        }
+
+        /// <summary>Copies a tree (a prefab template or a live object) into the scene, then wakes it.</summary>
+        internal static GameObject Clone(GameObject src, Transform parent, bool worldStays)
+        {
+            var map = new Dictionary<Object, Object>();
+            var copy = CopyTree(src, map);
+            foreach (var pair in map)
+                if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)pair.Value, map);
+            copy.name = src.name + "(Clone)";
+            if (parent != null) copy._transform.SetParent(parent, worldStays); else roots.Add(copy);
+            var all = copy.Tree(true).ToList();
+            foreach (var g in all)
+                foreach (var c in g.components.ToList()) if (c is MonoBehaviour mb) behaviours.Add(mb);
+            foreach (var g in all)
+                if (g.activeInHierarchy)
+                    foreach (var mb in g.components.OfType<MonoBehaviour>().ToList()) Wake(mb);
+            return copy;
+        }
+
+        static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
+        {
+            var g = new GameObject(src.name, true, src._transform is RectTransform)
+            { layer = src.layer, tag = src.tag, activeSelfFlag = src.activeSelfFlag };
+            map[src] = g; map[src._transform] = g._transform;
+            var t = g._transform; var st = src._transform;
+            t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
+            if (st is RectTransform sr && t is RectTransform r)
+            { r.sizeDelta = sr.sizeDelta; r.offsetMin = sr.offsetMin; r.offsetMax = sr.offsetMax; }
+            foreach (var c in src.components)
+            {
+                if (c is Transform || c.destroyed) continue;
+                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
+                nc.gameObject = g; g.components.Add(nc); map[c] = nc;
+            }
+            foreach (var ch in st.children)
+            {
+                var cg = CopyTree(ch.gameObject, map);
+                cg._transform.parentT = t; t.children.Add(cg._transform);
+            }
+            g.isAsset = false;
+            return g;
+        }
+
+        internal static IEnumerable<FieldInfo> Fields(Type t)
+        {
+            for (var bt = t; bt != null && bt != typeof(Component) && bt != typeof(Object); bt = bt.BaseType)
+                foreach (var f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f;
+        }
+
+        /// <summary>Unity copies serialized fields: public ones and [SerializeField] ones.</summary>
+        static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
+        {
+            foreach (var f in Fields(from.GetType()))
+            {
+                if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                var v = f.GetValue(from);
+                if (v is Object o && map.TryGetValue(o, out var mapped)) v = mapped;
+                else if (v is IList list && !(v is Array) && f.FieldType.IsGenericType)
+                {
+                    var nl = (IList)Activator.CreateInstance(f.FieldType);
+                    foreach (var x in list) nl.Add(x is Object xo && map.TryGetValue(xo, out var xm) ? xm : x);
+                    v = nl;
+                }
+                f.SetValue(to, v);
+            }
+        }
+
+        internal static void Destroy(Object o, float t)
+        {
+            if (t > 0) Later(t, () => { if (o) toDestroy.Add(o); });
+            else if (!toDestroy.Contains(o)) toDestroy.Add(o);
+        }
+
+        internal static void DestroyNow(Object o)
+        {
+            if (o.destroyed) return;
+            if (o is GameObject go)
+            {
+                foreach (var g in go.Tree(true).Reverse().ToList())
+                {
+                    foreach (var c in g.components.ToList())
+                    {
+                        if (c is MonoBehaviour mb && mb.awoken) Message(mb, "OnDestroy");
+                        c.destroyed = true;
+                        if (c is MonoBehaviour b) behaviours.Remove(b);
+                    }
+                    g.destroyed = true;
+                }
+                var t = go._transform;
+                if (t.parentT != null) t.parentT.children.Remove(t); else roots.Remove(go);
+            }
+            else if (o is Component c && !(c is Transform))
+            {
+                if (c is MonoBehaviour mb && mb.awoken) Message(mb, "OnDestroy");
+                c.destroyed = true;
+                c.gameObject.components.Remove(c);
+                if (c is MonoBehaviour b) behaviours.Remove(b);
+            }
+            else o.destroyed = true;
+        }
+
+        internal static void Later(float seconds, Action a) => timers.Add((Time.time + seconds, a));
+
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator e)
+        {
+            var c = new Coroutine { owner = mb };
+            c.stack.Push(e);
+            coroutines.Add(c);
+            Step(c);
+            return c;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour mb) { foreach (var c in coroutines) if (c.owner == mb) c.done = true; }
+
+        static void Step(Coroutine c)
+        {
+            while (!c.done)
+            {
+                if (!c.owner || !c.owner.gameObject.activeInHierarchy) { c.done = true; return; }
+                var top = c.stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); c.done = true; return; }
+                if (!more) { c.stack.Pop(); if (c.stack.Count == 0) c.done = true; continue; }
+                switch (top.Current)
+                {
+                    case WaitForSeconds w: c.waitUntil = Time.time + w.seconds; return;
+                    case WaitForSecondsRealtime w: c.waitUntilReal = Time.realtimeSinceStartup + w.seconds; return;
+                    case IEnumerator inner: c.stack.Push(inner); continue;
+                    case Coroutine other: c.stack.Push(WaitFor(other)); continue;
+                    default: return;
+                }
+            }
+        }
+
+        static IEnumerator WaitFor(Coroutine other) { while (!other.done) yield return null; }
+
+        internal static void RunCoroutines()
+        {
+            foreach (var c in coroutines.ToList())
+            {
+                if (c.done || Time.time < c.waitUntil || Time.realtimeSinceStartup < c.waitUntilReal) continue;
+                Step(c);
+            }
+            coroutines.RemoveAll(c => c.done);
+        }
+
+        internal static void RunTimers()
+        {
+            var due = timers.Where(t => Time.time >= t.at).ToList();
+            foreach (var t in due) { timers.Remove(t); try { t.act(); } catch (Exception e) { Debug.LogException(e); } }
+        }
+
+        internal static void RunPending()
+        {
+            foreach (var p in pending.ToList())
+            {
+                bool done;
+                try { done = p(); } catch (Exception e) { Debug.LogException(e); done = true; }
+                if (done) pending.Remove(p);
+            }
+        }
+
+        internal static void FlushDestroy()
+        {
+            var list = toDestroy.ToList(); toDestroy.Clear();
+            foreach (var o in list) DestroyNow(o);
+        }
+    }
+
+    /// <summary>
+    /// Drives the game as Unity's player does: Boot loads a scene placeholder, Frame runs one frame of
+    /// 1/60 s of simulated time. The host program and the tests both use it.
+    /// </summary>
+    public static class Player
+    {
+        public const float FrameTime = 1f / 60f;
+        public static TextWriter Log = Console.Out;
+        /// <summary>Every exception the game threw and Unity would have logged; tests read it.</summary>
+        public static readonly List<Exception> Errors = new List<Exception>();
+        static readonly FrameContext context = new FrameContext();
+
+        public static void Boot(string scene = "Start")
+        {
+            SynchronizationContext.SetSynchronizationContext(context);
+            World.Reset();
+            lock (context.queue) context.queue.Clear();
+            foreach (var reset in resets) reset();
+            Errors.Clear();
+            Placeholders.LoadScene(scene);
+        }
+        internal static readonly List<Action> resets = new List<Action>();
+
+        public static void Frame()
+        {
+            SynchronizationContext.SetSynchronizationContext(context);
+            Time.Advance(FrameTime);
+            World.RunPending();
+            context.Drain();
+            foreach (var mb in World.behaviours.ToList())
+            {
+                if (!mb || mb.started || !mb.enabled || !mb.gameObject.activeInHierarchy) continue;
+                mb.started = true;
+                World.Message(mb, "Start");
+            }
+            foreach (var mb in World.behaviours.ToList())
+            {
+                if (!mb || !mb.started || !mb.enabled || !mb.gameObject.activeInHierarchy) continue;
+                var m = World.FindMethod(mb.GetType(), "Update");
+                if (m != null) World.Call(mb, m, null);
+            }
+            context.Drain();
+            World.RunCoroutines();
+            World.RunTimers();
+            DG.Tweening.DOTween.Step(Time.deltaTime);
+            Collider.CheckTriggers();
+            context.Drain();
+            World.FlushDestroy();
+            Input.EndFrame();
+        }
+
+        public static void Run(float seconds)
+        {
+            for (float t = 0; t < seconds; t += FrameTime) Frame();
+        }
+
+        public static bool RunUntil(Func<bool> cond, float maxSeconds)
+        {
+            for (float t = 0; t < maxSeconds; t += FrameTime)
+            {
+                if (cond()) return true;
+                Frame();
+            }
+            return cond();
+        }
+
+        public static GameObject Find(string name) => World.AllObjects().FirstOrDefault(g => g.name == name);
+
+        /// <summary>Taps the active button of that name, as a finger would.</summary>
+        public static bool Click(string name)
+        {
+            var go = World.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<UnityEngine.UI.Button>() != null);
+            var b = go?.GetComponent<UnityEngine.UI.Button>();
+            if (b == null || !b.interactable || !b.enabled) return false;
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            foreach (var h in go.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(data);
+            foreach (var h in go.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>()) h.OnPointerUp(data);
+            b.onClick.Invoke();
+            return true;
+        }
+
+        public static void Press(float x, float y) => Input.Set(new Vector3(x, y, 0), true);
+        public static void Move(float x, float y) => Input.Set(new Vector3(x, y, 0), true);
+        public static void Release() => Input.Set(Input.mousePosition, false);
+
+        internal static void Error(Exception e)
+        {
+            Errors.Add(e);
+            Log.WriteLine("[Exception] " + e);
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float timeScale = 1f;
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime => realtimeSinceStartup;
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get; private set; }
+        public static float fixedDeltaTime = 0.02f;
+        public static int frameCount { get; private set; }
+        internal static void Advance(float dt)
+        {
+            unscaledDeltaTime = dt;
+            deltaTime = dt * timeScale;
+            time += deltaTime;
+            timeSinceLevelLoad += deltaTime;
+            realtimeSinceStartup += dt;
+            frameCount++;
+        }
+        static Time() => Stubs.Player.resets.Add(() =>
+        {
+            timeScale = 1f; deltaTime = 0; unscaledDeltaTime = 0; time = 0; timeSinceLevelLoad = 0; frameCount = 0;
+        });
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) => Stubs.Player.Log.WriteLine(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarning(object message) => Stubs.Player.Log.WriteLine("[Warning] " + message);
+        public static void LogError(object message) => Stubs.Player.Log.WriteLine("[Error] " + message);
+        public static void LogException(Exception e) => Stubs.Player.Error(e);
+        public static void DrawLine(Vector3 a, Vector3 b, Color c = default) { }
+    }
+
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static int targetFrameRate = -1;
+        public static bool isPlaying => true;
+        public static bool isMobilePlatform => true;
+        public static string dataPath = Path.Combine(AppContext.BaseDirectory, "Assets");
+        public static string persistentDataPath => Path.Combine(AppContext.BaseDirectory, "persistent");
+        public static string version => "1.0";
+        public static void Quit() { }
+        public static void OpenURL(string url) { }
+    }
+
+    public static class Screen
+    {
+        public static int width => 1080;
+        public static int height => 1920;
+        public static float dpi => 440;
+    }
+
+    public struct Touch
+    {
+        public Vector2 position, deltaPosition;
+        public TouchPhase phase;
+        public int fingerId;
+    }
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None, Escape, Space, Mouse0 }
+
+    /// <summary>Pointer state that the host or a test sets through Stubs.Player.Press/Move/Release.</summary>
+    public static class Input
+    {
+        static bool down, wasDown, pressedThisFrame, releasedThisFrame;
+        static Vector3 pos, lastPos;
+        public static Vector3 mousePosition => pos;
+        public static bool GetMouseButton(int b) => b == 0 && down;
+        public static bool GetMouseButtonDown(int b) => b == 0 && pressedThisFrame;
+        public static bool GetMouseButtonUp(int b) => b == 0 && releasedThisFrame;
+        public static bool GetKeyDown(KeyCode k) => false;
+        public static bool GetKey(KeyCode k) => false;
+        public static bool touchSupported => true;
+        public static bool multiTouchEnabled = false;
+        public static int touchCount => down || releasedThisFrame ? 1 : 0;
+        public static Touch GetTouch(int i) => new Touch
+        {
+            position = pos, deltaPosition = pos - lastPos,
+            phase = pressedThisFrame ? TouchPhase.Began : releasedThisFrame ? TouchPhase.Ended : pos != lastPos ? TouchPhase.Moved : TouchPhase.Stationary
+        };
+        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
+        internal static void Set(Vector3 p, bool isDown)
+        {
+            pos = p;
+            if (isDown && !down) pressedThisFrame = true;
+            if (!isDown && down) releasedThisFrame = true;
+            down = isDown;
+        }
+        internal static void EndFrame() { pressedThisFrame = releasedThisFrame = false; lastPos = pos; wasDown = down; }
+        static Input() => Stubs.Player.resets.Add(() => { down = pressedThisFrame = releasedThisFrame = false; pos = lastPos = Vector3.zero; });
+    }
+
+    /// <summary>Kept in memory; the host loads and saves them in a file between starts.</summary>
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, string> values = new Dictionary<string, string>();
+        static string file;
+        public static int GetInt(string key, int def = 0) => values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : def;
+        public static void SetInt(string key, int v) => values[key] = v.ToString(CultureInfo.InvariantCulture);
+        public static float GetFloat(string key, float def = 0) =>
+            values.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : def;
+        public static void SetFloat(string key, float v) => values[key] = v.ToString("R", CultureInfo.InvariantCulture);
+        public static string GetString(string key, string def = "") => values.TryGetValue(key, out var v) ? v : def;
+        public static void SetString(string key, string v) => values[key] = v;
+        public static bool HasKey(string key) => values.ContainsKey(key);
+        public static void DeleteKey(string key) => values.Remove(key);
+        public static void DeleteAll() => values.Clear();
+        public static void Save() { if (file != null) SaveFile(file); }
+
+        /// <summary>One key per line: the key, a tab, the value with \ and newlines escaped.</summary>
+        public static void LoadFile(string path)
+        {
+            file = path;
+            values.Clear();
+            if (!File.Exists(path)) return;
+            foreach (var line in File.ReadAllLines(path))
+            {
+                int tab = line.IndexOf('\t');
+                if (tab > 0) values[line.Substring(0, tab)] = line.Substring(tab + 1).Replace("\\n", "\n").Replace("\\\\", "\\");
+            }
+        }
+        public static void SaveFile(string path)
+        {
+            file = path;
+            File.WriteAllLines(path, values.Select(kv => kv.Key + "\t" + kv.Value.Replace("\\", "\\\\").Replace("\n", "\\n")));
+        }
+    }
+}
