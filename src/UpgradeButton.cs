@@ -79,10 +79,9 @@ public class UpgradeButton : MonoBehaviour
             // After a gold purchase the ad option becomes available even when buffUpgradeLimit is
             // on.
             canWatchAd = true;
-            // refresh() inside upBuff runs before DecGold, so the frame chosen there compares the
-            // new price against gold that has not been spent yet.
-            upBuff();
+            // The shown price is paid before upBuff raises it.
             gm.playerData.DecGold(price);
+            upBuff();
         }
         else if (up_Type == UpType.ads)
         {

@@ -489,8 +489,15 @@ namespace UnityEngine
             foreach (var line in File.ReadAllLines(path))
             {
                 int tab = line.IndexOf('\t');
-                if (tab > 0) values[line.Substring(0, tab)] = line.Substring(tab + 1).Replace("\\n", "\n").Replace("\\\\", "\\");
+                if (tab > 0) values[line.Substring(0, tab)] = Unescape(line.Substring(tab + 1));
             }
+        }
+        static string Unescape(string v)
+        {
+            var sb = new System.Text.StringBuilder();
+            for (int i = 0; i < v.Length; i++)
+                sb.Append(v[i] == '\\' && i + 1 < v.Length ? (v[++i] == 'n' ? '\n' : v[i]) : v[i]);
+            return sb.ToString();
         }
         public static void SaveFile(string path)
         {
