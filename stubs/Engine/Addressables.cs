@@ -7,8 +7,6 @@ using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    public enum AsyncOperationStatus { None, Succeeded, Failed }
-
     public struct AsyncOperationHandle
     {
         internal Task<object> task;
@@ -24,7 +22,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public Task<T> Task => op.tcs.Task;
         public T Result => op.tcs.Task.IsCompletedSuccessfully ? op.tcs.Task.Result : default;
         public bool IsDone => op.tcs.Task.IsCompleted;
-        public AsyncOperationStatus Status => !IsDone ? AsyncOperationStatus.None : op.tcs.Task.IsCompletedSuccessfully ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
         public event Action<AsyncOperationHandle<T>> Completed
         {
             add { op.completed += value; }

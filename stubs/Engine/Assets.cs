@@ -19,36 +19,26 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager { public static void LoadScene(string name) => Player.Boot(name); }
+    internal static class Namespace { }
 }
 
 namespace UnityEngine
 {
-    public class Shader : Object { public static Shader Find(string n) => new Shader { name = n }; }
-
     /// <summary>Blank material: keeps the properties set on it, draws nothing.</summary>
     public class Material : Object
     {
         readonly Dictionary<string, float> props = new Dictionary<string, float>();
         public Color color = Color.white;
-        public Shader shader;
         public Material() { }
-        public Material(Shader s) { shader = s; }
-        public Material(Material m) { name = m.name; color = m.color; shader = m.shader; foreach (var kv in m.props) props[kv.Key] = kv.Value; }
+        public Material(Material m) { name = m.name; color = m.color; foreach (var kv in m.props) props[kv.Key] = kv.Value; }
         public void SetInt(string n, int v) => props[n] = v;
         public int GetInt(string n) => props.TryGetValue(n, out var v) ? (int)v : 0;
-        public void SetFloat(string n, float v) => props[n] = v;
-        public float GetFloat(string n) => props.TryGetValue(n, out var v) ? v : 0f;
-        public bool HasProperty(string n) => props.ContainsKey(n);
-        public void SetColor(string n, Color c) => color = c;
     }
 
     public class Texture : Object { public int width = 2, height = 2; }
     public class Texture2D : Texture
     {
         public Texture2D(int w, int h) { width = w; height = h; }
-        internal Texture2D() { }
-        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
     }
 
     public class Sprite : Object
@@ -73,7 +63,6 @@ namespace UnityEngine
         Vector3[] verts = new Vector3[0], norms = new Vector3[0];
         public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])value.Clone(); }
         public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = (Vector3[])value.Clone(); }
-        public int[] triangles = new int[0];
         public int vertexCount => verts.Length;
     }
 
@@ -99,7 +88,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public class Renderer : Component
@@ -107,66 +95,20 @@ namespace UnityEngine
         public bool enabled = true;
         public Material sharedMaterial;
         public Material material { get => sharedMaterial ??= new Material(); set => sharedMaterial = value; }
-        public Material[] sharedMaterials { get => new[] { sharedMaterial }; set => sharedMaterial = value.FirstOrDefault(); }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class TrailRenderer : Renderer { public bool emitting = true; public void Clear() { } }
-    public class LineRenderer : Renderer
-    {
-        public int positionCount;
-        readonly Dictionary<int, Vector3> points = new Dictionary<int, Vector3>();
-        public void SetPosition(int i, Vector3 p) => points[i] = p;
-        public Vector3 GetPosition(int i) => points.TryGetValue(i, out var p) ? p : Vector3.zero;
-    }
-    public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
-
     /// <summary>Perspective camera looking along its forward axis, 60 degrees vertical, at the 1080x1920 screen.</summary>
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f;
-        public bool orthographic;
+        public float fieldOfView = 60f;
         public static Camera main =>
             World.AllObjects().Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
         float Focal => Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
             var l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-            if (orthographic) return new Vector3(Screen.width / 2f + l.x * Screen.height / 2f / orthographicSize, Screen.height / 2f + l.y * Screen.height / 2f / orthographicSize, l.z);
             float z = Mathf.Abs(l.z) < 1e-6f ? 1e-6f : l.z;
             return new Vector3(Screen.width / 2f + l.x / z * Focal, Screen.height / 2f + l.y / z * Focal, l.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            var l = orthographic
-                ? new Vector3((s.x - Screen.width / 2f) * 2f * orthographicSize / Screen.height, (s.y - Screen.height / 2f) * 2f * orthographicSize / Screen.height, s.z)
-                : new Vector3((s.x - Screen.width / 2f) * s.z / Focal, (s.y - Screen.height / 2f) * s.z / Focal, s.z);
-            return transform.position + transform.rotation * l;
-        }
-        public Ray ScreenPointToRay(Vector3 s)
-        {
-            var far = ScreenToWorldPoint(new Vector3(s.x, s.y, 1f));
-            return new Ray(transform.position, far - transform.position);
-        }
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 o, Vector3 d) { origin = o; direction = d.normalized; }
-        public Vector3 GetPoint(float d) => origin + direction * d;
-    }
-
-    public struct Plane
-    {
-        Vector3 n; float d;
-        public Plane(Vector3 normal, Vector3 point) { n = normal.normalized; d = -Vector3.Dot(n, point); }
-        public bool Raycast(Ray r, out float enter)
-        {
-            float a = Vector3.Dot(r.direction, n), b = -Vector3.Dot(r.origin, n) - d;
-            if (Mathf.Approximately(a, 0f)) { enter = 0f; return false; }
-            enter = b / a;
-            return enter > 0f;
         }
     }
 
@@ -176,15 +118,11 @@ namespace UnityEngine
         float vol = 1f, startedAt;
         bool playing;
         public AudioClip clip;
-        public bool loop, mute, playOnAwake;
-        public float pitch = 1f;
+        public bool loop;
         public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
         public bool isPlaying => playing && (loop || clip == null || Time.time - startedAt < clip.length);
         public void Play() { playing = true; startedAt = Time.time; }
         public void Stop() => playing = false;
-        public void Pause() => playing = false;
-        public void UnPause() => playing = true;
-        public void PlayOneShot(AudioClip c, float v = 1f) { }
     }
 
     public class AnimationState { public float speed = 1f, time, normalizedTime; public string name; }
@@ -198,15 +136,6 @@ namespace UnityEngine
         public bool Play() { current ??= states.Keys.FirstOrDefault() ?? "default"; return true; }
         public bool Play(string clip) { current = clip; _ = this[clip]; return true; }
         public bool isPlaying => current != null;
-        public bool IsPlaying(string clip) => current == clip;
-        public void Stop() => current = null;
-    }
-
-    public class Animator : Behaviour
-    {
-        public void Play(string s) { }
-        public void SetTrigger(string s) { }
-        public void SetBool(string s, bool b) { }
     }
 
     /// <summary>Records Play/Stop; nothing is drawn.</summary>
@@ -215,10 +144,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public int playCount;
         public void Play() { isPlaying = true; playCount++; }
-        public void Play(bool withChildren) => Play();
-        public void Stop() => isPlaying = false;
-        public void Stop(bool withChildren) => Stop();
-        public void Clear() { }
     }
 
     public struct Bounds
@@ -227,10 +152,8 @@ namespace UnityEngine
         public Bounds(Vector3 c, Vector3 s) { center = c; size = s; }
         public Vector3 min => center - size * 0.5f;
         public Vector3 max => center + size * 0.5f;
-        public Vector3 extents => size * 0.5f;
         public bool Intersects(Bounds b) =>
             min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
     }
 
     /// <summary>
@@ -241,7 +164,6 @@ namespace UnityEngine
     {
         public bool enabled = true, isTrigger;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static void CheckTriggers()
@@ -266,18 +188,6 @@ namespace UnityEngine
         public override Bounds bounds =>
             new Bounds(transform.TransformPoint(center), Vector3.Scale(size, new Vector3(Mathf.Abs(transform.lossyScale.x), Mathf.Abs(transform.lossyScale.y), Mathf.Abs(transform.lossyScale.z))));
     }
-    public class SphereCollider : Collider
-    {
-        public float radius = 0.5f;
-        public override Bounds bounds => new Bounds(transform.position, Vector3.one * radius * 2f * transform.lossyScale.x);
-    }
-    public class Rigidbody : Component
-    {
-        public Vector3 velocity, angularVelocity;
-        public bool isKinematic, useGravity = true;
-        public float mass = 1f, drag, angularDrag;
-    }
-
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "MagicLayer" };
@@ -287,7 +197,7 @@ namespace UnityEngine
     public static class RenderSettings
     {
         public static Rendering.AmbientMode ambientMode;
-        public static Color ambientSkyColor, ambientEquatorColor, ambientGroundColor, ambientLight, fogColor;
+        public static Color ambientSkyColor, ambientEquatorColor, ambientGroundColor, fogColor;
         public static bool fog;
     }
 
@@ -298,19 +208,15 @@ namespace UnityEngine
     }
 
     /// <summary>The Android side in place of the device: only the ad call is answered (see Stubs.AdBridge).</summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public readonly string className;
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
         public T GetStatic<T>(string field) => (T)(object)new AndroidJavaObject(className + "." + field);
-        public T CallStatic<T>(string method, params object[] args) => default;
-        public void CallStatic(string method, params object[] args) { }
-        public T Call<T>(string method, params object[] args) => default;
         public void Call(string method, params object[] args)
         {
             if (method == "showRewardVideoAd") AdBridge.Show();
         }
-        public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 
@@ -318,8 +224,6 @@ namespace UnityEngine
     {
         public event Action<AsyncOperation> completed;
         public bool isDone { get; protected set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation = true;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }
 }

@@ -10,12 +10,7 @@ using Stubs;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
     public class Object
     {
@@ -34,22 +29,13 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object other ? this == other : o == null && IsNull(this);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
-        public int GetInstanceID() => base.GetHashCode();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             var go = original is Component c ? c.gameObject : (GameObject)(Object)original;
             var copy = World.Clone(go, parent, worldPositionStays);
             return original is Component oc ? (T)(Object)copy.GetComponent(oc.GetType()) : (T)(Object)copy;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var r = Instantiate(original);
-            var t = r is Component c ? c.transform : ((GameObject)(Object)r).transform;
-            t.position = position; t.rotation = rotation;
-            return r;
         }
         public static Object Instantiate(Object original)
         {
@@ -57,13 +43,9 @@ namespace UnityEngine
             if (original is GameObject go) return World.Clone(go, null, true);
             throw new ArgumentException("Cannot instantiate " + original);
         }
-        /// <summary>Like Unity, the object goes at the end of the frame (or after t seconds).</summary>
-        public static void Destroy(Object o, float t = 0f) { if (!IsNull(o)) World.Destroy(o, t); }
-        public static void DestroyImmediate(Object o) { if (!IsNull(o)) World.DestroyNow(o); }
+        /// <summary>Like Unity, the object goes at the end of the frame.</summary>
+        public static void Destroy(Object o) { if (!IsNull(o)) World.Destroy(o); }
         public static void DontDestroyOnLoad(Object o) { }
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object =>
-            World.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
     }
 
     public class GameObject : Object
@@ -86,7 +68,6 @@ namespace UnityEngine
             components.Add(_transform);
             if (!asset) World.roots.Add(this);
         }
-        public GameObject(string name, params Type[] comps) : this(name) { foreach (var t in comps) AddComponent(t); }
 
         public Transform transform => _transform;
         public GameObject gameObject => this;
@@ -100,7 +81,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -132,7 +112,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
         public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        public bool TryGetComponent<T>(out T c) { c = GetComponent<T>(); return c != null; }
 
         internal IEnumerable<GameObject> Tree(bool includeInactive)
         {
@@ -148,11 +127,6 @@ namespace UnityEngine
             if (!includeInactive && !activeInHierarchy) return new T[0];
             return Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = _transform; t != null; t = t.parentT) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default;
-        }
 
         /// <summary>Unity's SendMessage: calls the named method on every MonoBehaviour of this object.</summary>
         public void SendMessage(string method, object arg = null)
@@ -166,8 +140,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) =>
             World.roots.ToList().SelectMany(r => r.Tree(false)).FirstOrDefault(g => g.name == name && !g.destroyed);
-        public static GameObject FindWithTag(string tag) =>
-            World.roots.ToList().SelectMany(r => r.Tree(false)).FirstOrDefault(g => g.tag == tag && !g.destroyed);
     }
 
     public class Component : Object
@@ -175,16 +147,10 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject._transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type t) => gameObject.GetComponent(t);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public bool TryGetComponent<T>(out T c) => gameObject.TryGetComponent(out c);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public bool CompareTag(string t) => gameObject.tag == t;
-        public void SendMessage(string method, object arg = null) => gameObject.SendMessage(method, arg);
     }
 
     public class Behaviour : Component
@@ -210,17 +176,12 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float seconds;
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-    }
-    public class WaitForEndOfFrame : YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal float waitUntil, waitUntilReal;
+
+        internal float waitUntil;
         internal bool done;
     }
 
@@ -228,10 +189,6 @@ namespace UnityEngine
     {
         internal bool awoken, started;
         public Coroutine StartCoroutine(IEnumerator routine) => World.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-        public void StopAllCoroutines() => World.StopCoroutines(this);
-        public void Invoke(string method, float time) =>
-            World.Later(time, () => { var m = World.FindMethod(GetType(), method); if (m != null && this) World.Call(this, m, null); });
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -266,9 +223,7 @@ namespace UnityEngine
             get => parentT == null ? lp : parentT.TransformPoint(lp);
             set => lp = parentT == null ? value : parentT.InverseTransformPoint(value);
         }
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
+        public Vector3 forward => rotation * Vector3.forward;
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
@@ -277,36 +232,15 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public void Translate(Vector3 d) => position += rotation * d;
-        public void Translate(Vector3 d, Space space) => position += space == Space.World ? d : rotation * d;
-        public void Rotate(Vector3 euler) => lr = lr * Quaternion.Euler(euler);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void LookAt(Transform t) => LookAt(t.position);
-        public void LookAt(Vector3 p) => rotation = Quaternion.LookRotation(p - position);
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
-        public int GetSiblingIndex() => parentT == null ? World.roots.IndexOf(gameObject) : parentT.children.IndexOf(this);
         public void SetAsLastSibling()
         {
             if (parentT == null) return;
             parentT.children.Remove(this); parentT.children.Add(this);
         }
-        public void SetAsFirstSibling()
-        {
-            if (parentT == null) return;
-            parentT.children.Remove(this); parentT.children.Insert(0, this);
-        }
-        public void SetSiblingIndex(int i)
-        {
-            if (parentT == null) return;
-            parentT.children.Remove(this); parentT.children.Insert(Math.Min(i, parentT.children.Count), this);
-        }
-        public bool IsChildOf(Transform t) { for (var p = this; p != null; p = p.parentT) if (p == t) return true; return false; }
         public Transform Find(string n)
         {
             Transform cur = this;
@@ -317,7 +251,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -340,14 +273,12 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
-    public enum Space { World, Self }
-
     /// <summary>UI transform; rect is centred on the pivot (0.5, 0.5) with sizeDelta as its size.</summary>
     public class RectTransform : Transform
     {
-        public Vector2 offsetMin, offsetMax, anchorMin, anchorMax = Vector2.one, pivot = new Vector2(0.5f, 0.5f);
+
+        public Vector2 offsetMin, offsetMax, pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
     }
 }

@@ -36,14 +36,13 @@ namespace Stubs
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<(float at, Action act)> timers = new List<(float, Action)>();
         internal static readonly List<Object> toDestroy = new List<Object>();
         internal static readonly List<Func<bool>> pending = new List<Func<bool>>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static void Reset()
         {
-            roots.Clear(); behaviours.Clear(); coroutines.Clear(); timers.Clear(); toDestroy.Clear(); pending.Clear();
+            roots.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); pending.Clear();
         }
 
         internal static IEnumerable<GameObject> AllObjects() => roots.ToList().SelectMany(r => r.Tree(true));
@@ -149,12 +148,12 @@ namespace Stubs
                     yield return f;
         }
 
-        /// <summary>Unity copies serialized fields: public ones and [SerializeField] ones.</summary>
+        /// <summary>Unity copies serialized fields: the public ones here.</summary>
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             foreach (var f in Fields(from.GetType()))
             {
-                if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                if (f.IsInitOnly || !f.IsPublic || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                 var v = f.GetValue(from);
                 if (v is Object o && map.TryGetValue(o, out var mapped)) v = mapped;
                 else if (v is IList list && !(v is Array) && f.FieldType.IsGenericType)
@@ -167,10 +166,9 @@ namespace Stubs
             }
         }
 
-        internal static void Destroy(Object o, float t)
+        internal static void Destroy(Object o)
         {
-            if (t > 0) Later(t, () => { if (o) toDestroy.Add(o); });
-            else if (!toDestroy.Contains(o)) toDestroy.Add(o);
+            if (!toDestroy.Contains(o)) toDestroy.Add(o);
         }
 
         internal static void DestroyNow(Object o)
@@ -201,8 +199,6 @@ namespace Stubs
             else o.destroyed = true;
         }
 
-        internal static void Later(float seconds, Action a) => timers.Add((Time.time + seconds, a));
-
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator e)
         {
             var c = new Coroutine { owner = mb };
@@ -211,8 +207,6 @@ namespace Stubs
             Step(c);
             return c;
         }
-
-        internal static void StopCoroutines(MonoBehaviour mb) { foreach (var c in coroutines) if (c.owner == mb) c.done = true; }
 
         static void Step(Coroutine c)
         {
@@ -227,7 +221,6 @@ namespace Stubs
                 switch (top.Current)
                 {
                     case WaitForSeconds w: c.waitUntil = Time.time + w.seconds; return;
-                    case WaitForSecondsRealtime w: c.waitUntilReal = Time.realtimeSinceStartup + w.seconds; return;
                     case IEnumerator inner: c.stack.Push(inner); continue;
                     case Coroutine other: c.stack.Push(WaitFor(other)); continue;
                     default: return;
@@ -241,16 +234,10 @@ namespace Stubs
         {
             foreach (var c in coroutines.ToList())
             {
-                if (c.done || Time.time < c.waitUntil || Time.realtimeSinceStartup < c.waitUntilReal) continue;
+                if (c.done || Time.time < c.waitUntil) continue;
                 Step(c);
             }
             coroutines.RemoveAll(c => c.done);
-        }
-
-        internal static void RunTimers()
-        {
-            var due = timers.Where(t => Time.time >= t.at).ToList();
-            foreach (var t in due) { timers.Remove(t); try { t.act(); } catch (Exception e) { Debug.LogException(e); } }
         }
 
         internal static void RunPending()
@@ -313,7 +300,6 @@ namespace Stubs
             }
             context.Drain();
             World.RunCoroutines();
-            World.RunTimers();
             DG.Tweening.DOTween.Step(Time.deltaTime);
             Collider.CheckTriggers();
             context.Drain();
@@ -369,36 +355,28 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime => realtimeSinceStartup;
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; private set; }
-        public static float fixedDeltaTime = 0.02f;
-        public static int frameCount { get; private set; }
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
             realtimeSinceStartup += dt;
-            frameCount++;
         }
         static Time() => Stubs.Player.resets.Add(() =>
         {
-            timeScale = 1f; deltaTime = 0; unscaledDeltaTime = 0; time = 0; timeSinceLevelLoad = 0; frameCount = 0;
+            timeScale = 1f; deltaTime = 0; time = 0; timeSinceLevelLoad = 0;
         });
     }
 
     public static class Debug
     {
         public static void Log(object message) => Stubs.Player.Log.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Stubs.Player.Log.WriteLine("[Warning] " + message);
         public static void LogError(object message) => Stubs.Player.Log.WriteLine("[Error] " + message);
         public static void LogException(Exception e) => Stubs.Player.Error(e);
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default) { }
     }
 
     public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
@@ -407,51 +385,24 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static int targetFrameRate = -1;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
         public static string dataPath = Path.Combine(AppContext.BaseDirectory, "Assets");
-        public static string persistentDataPath => Path.Combine(AppContext.BaseDirectory, "persistent");
-        public static string version => "1.0";
-        public static void Quit() { }
-        public static void OpenURL(string url) { }
     }
 
     public static class Screen
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 440;
     }
-
-    public struct Touch
-    {
-        public Vector2 position, deltaPosition;
-        public TouchPhase phase;
-        public int fingerId;
-    }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None, Escape, Space, Mouse0 }
 
     /// <summary>Pointer state that the host or a test sets through Stubs.Player.Press/Move/Release.</summary>
     public static class Input
     {
-        static bool down, wasDown, pressedThisFrame, releasedThisFrame;
-        static Vector3 pos, lastPos;
+        static bool down, pressedThisFrame, releasedThisFrame;
+        static Vector3 pos;
         public static Vector3 mousePosition => pos;
         public static bool GetMouseButton(int b) => b == 0 && down;
         public static bool GetMouseButtonDown(int b) => b == 0 && pressedThisFrame;
         public static bool GetMouseButtonUp(int b) => b == 0 && releasedThisFrame;
-        public static bool GetKeyDown(KeyCode k) => false;
-        public static bool GetKey(KeyCode k) => false;
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled = false;
-        public static int touchCount => down || releasedThisFrame ? 1 : 0;
-        public static Touch GetTouch(int i) => new Touch
-        {
-            position = pos, deltaPosition = pos - lastPos,
-            phase = pressedThisFrame ? TouchPhase.Began : releasedThisFrame ? TouchPhase.Ended : pos != lastPos ? TouchPhase.Moved : TouchPhase.Stationary
-        };
-        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
         internal static void Set(Vector3 p, bool isDown)
         {
             pos = p;
@@ -459,8 +410,8 @@ namespace UnityEngine
             if (!isDown && down) releasedThisFrame = true;
             down = isDown;
         }
-        internal static void EndFrame() { pressedThisFrame = releasedThisFrame = false; lastPos = pos; wasDown = down; }
-        static Input() => Stubs.Player.resets.Add(() => { down = pressedThisFrame = releasedThisFrame = false; pos = lastPos = Vector3.zero; });
+        internal static void EndFrame() => pressedThisFrame = releasedThisFrame = false;
+        static Input() => Stubs.Player.resets.Add(() => { down = pressedThisFrame = releasedThisFrame = false; pos = Vector3.zero; });
     }
 
     /// <summary>Kept in memory; the host loads and saves them in a file between starts.</summary>
@@ -470,13 +421,9 @@ namespace UnityEngine
         static string file;
         public static int GetInt(string key, int def = 0) => values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : def;
         public static void SetInt(string key, int v) => values[key] = v.ToString(CultureInfo.InvariantCulture);
-        public static float GetFloat(string key, float def = 0) =>
-            values.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : def;
-        public static void SetFloat(string key, float v) => values[key] = v.ToString("R", CultureInfo.InvariantCulture);
         public static string GetString(string key, string def = "") => values.TryGetValue(key, out var v) ? v : def;
         public static void SetString(string key, string v) => values[key] = v;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
         public static void Save() { if (file != null) SaveFile(file); }
 

@@ -11,9 +11,7 @@ namespace Cinemachine
     public class CinemachineVirtualCamera : MonoBehaviour
     {
         public Transform Follow, LookAt;
-        public int Priority = 10;
     }
-    public class CinemachineBrain : MonoBehaviour { }
 }
 
 namespace AbcSDKSpace
@@ -29,8 +27,6 @@ namespace AbcSDKSpace
         public Experiment(string name) { this.name = name; }
         public string GetStringValue(string key, string defaultValue) => defaultValue;
         public int GetIntValue(string key, int defaultValue) => defaultValue;
-        public float GetFloatValue(string key, float defaultValue) => defaultValue;
-        public bool GetBoolValue(string key, bool defaultValue) => defaultValue;
         public override string ToString() => "Experiment " + name;
     }
 

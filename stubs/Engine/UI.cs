@@ -10,7 +10,6 @@ using UnityEngine.Rendering;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 a);
     public class UnityEvent
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
@@ -18,14 +17,6 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction a) => listeners.Remove(a);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToList()) l(); }
-    }
-    public class UnityEvent<T0>
-    {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> a) => listeners.Add(a);
-        public void RemoveListener(UnityAction<T0> a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke(T0 v) { foreach (var l in listeners.ToList()) l(v); }
     }
 }
 
@@ -35,20 +26,13 @@ namespace UnityEngine.EventSystems
     public class BaseEventData { public BaseEventData(EventSystem es) { } }
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position, delta, pressPosition;
-        public GameObject pointerPress, pointerEnter;
+        public Vector2 position;
         public PointerEventData(EventSystem es) : base(es) { }
     }
-    public struct RaycastResult { public GameObject gameObject; public float distance; }
+    public struct RaycastResult { public GameObject gameObject; }
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData e); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData e); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData e); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData e); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData e); }
 
     /// <summary>UI raycasts hit nothing here: the host and tests press buttons by name instead.</summary>
     public class EventSystem : UIBehaviour
@@ -60,22 +44,13 @@ namespace UnityEngine.EventSystems
             set => instance = value;
         }
         public void RaycastAll(PointerEventData data, List<RaycastResult> results) { }
-        public bool IsPointerOverGameObject() => false;
-        public GameObject currentSelectedGameObject => null;
         static EventSystem() => Stubs.Player.resets.Add(() => instance = null);
     }
 }
 
 namespace UnityEngine
 {
-    public class Canvas : Behaviour
-    {
-        public bool overrideSorting;
-        public int sortingOrder;
-        public Camera worldCamera;
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-    }
-    public class CanvasGroup : Behaviour { public float alpha = 1f; public bool interactable = true, blocksRaycasts = true; }
+    public class Canvas : Behaviour { public bool overrideSorting; }
 
     public static class RectTransformUtility
     {
@@ -108,22 +83,13 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 
-    public class Toggle : Selectable
-    {
-        public bool isOn;
-        public Events.UnityEvent<bool> onValueChanged { get; } = new Events.UnityEvent<bool>();
-    }
-
     public class Graphic : EventSystems.UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public Material material;
         public RectTransform rectTransform => transform as RectTransform;
         public virtual Material materialForRendering => GetModifiedMaterial(material ?? new Material());
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
-        public void SetAllDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color.a = alpha;
     }
 
     /// <summary>Keeps the stencil state that Unity's masking works from; Image1 overrides GetModifiedMaterial.</summary>
@@ -154,19 +120,15 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Type type;
         public float fillAmount = 1f;
-        public bool preserveAspect;
         public void SetNativeSize()
         {
             if (sprite != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
         }
     }
-    public class RawImage : MaskableGraphic { public Texture texture; }
 
-    public class Text : MaskableGraphic { public string text = ""; public int fontSize = 14; }
+    public class Text : MaskableGraphic { public string text = ""; }
 
     public class Slider : Selectable
     {
@@ -177,9 +139,7 @@ namespace UnityEngine.UI
 
     public class Mask : EventSystems.UIBehaviour
     {
-        public bool showMaskGraphic = true;
         public RectTransform rectTransform => transform as RectTransform;
-        public Graphic graphic => GetComponent<Graphic>();
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
         {
             if (!isActiveAndEnabled) return true;
@@ -192,10 +152,6 @@ namespace UnityEngine.UI
         public Color effectColor = new Color(0, 0, 0, 0.5f);
         public Vector2 effectDistance = new Vector2(1, -1);
     }
-    public class Outline : Shadow { }
-
-    public class ScrollRect : EventSystems.UIBehaviour { public RectTransform content; }
-    public class LayoutRebuilder { public static void ForceRebuildLayoutImmediate(RectTransform r) { } }
 
     public static class MaskUtilities
     {
@@ -248,7 +204,5 @@ namespace UnityEngine.UI
 
 namespace TMPro
 {
-    public class TMP_Text : UnityEngine.UI.MaskableGraphic { public string text = ""; public float fontSize = 36; }
-    public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
+    public class TextMeshProUGUI : UnityEngine.UI.MaskableGraphic { public string text = ""; }
 }

@@ -15,13 +15,10 @@ namespace UnityEngine.Networking
     {
         internal byte[] bytes = new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
-        public byte[] data => bytes;
     }
     public class DownloadHandlerBuffer : DownloadHandler { }
     public class DownloadHandlerTexture : DownloadHandler
     {
-        public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
         /// <summary>A blank texture: images are not decoded here.</summary>
         public Texture2D texture => new Texture2D(2, 2);
     }
@@ -30,10 +27,9 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { public UnityWebRequest webRequest { get; internal set; } }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT";
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
         public string url, method;
@@ -43,7 +39,6 @@ namespace UnityEngine.Networking
         public Result result { get; private set; } = Result.InProgress;
         public long responseCode { get; private set; }
         public string error { get; private set; }
-        public bool isDone => result != Result.InProgress;
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 
         public UnityWebRequest(string url, string method = "GET") { this.url = url; this.method = method; }
@@ -52,8 +47,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string url) => new UnityWebRequest(url, "GET", new DownloadHandlerBuffer(), null);
         public static UnityWebRequest Post(string url, string body, string contentType) =>
             new UnityWebRequest(url, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(body ?? "")) { contentType = contentType });
-        public static UnityWebRequest Put(string url, string body) =>
-            new UnityWebRequest(url, "PUT", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(body ?? "")));
         public void SetRequestHeader(string name, string value) => headers[name] = value;
 
         /// <summary>The origin a request really goes to: GAME_SERVER_ORIGIN when set.</summary>
@@ -102,8 +95,6 @@ namespace UnityEngine.Networking
             catch (OperationCanceledException) { result = Result.ConnectionError; error = "Request timeout"; }
             catch (Exception e) { result = Result.ConnectionError; error = e.GetBaseException().Message; }
         }
-
-        public void Dispose() { }
     }
 
     public static class UnityWebRequestTexture

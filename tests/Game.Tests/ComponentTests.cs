@@ -59,7 +59,8 @@ public class ComponentTests
         tw.AddTweenPos(b, false, new Vector3(0, 4, 0), 0.5f);
         tw.AddTweenSacle(b, true, new Vector3(3, 3, 3), 1f);
         tw.AddTweenPos(gone.transform, true, Vector3.one, 1f, () => dead++);
-        UnityEngine.Object.DestroyImmediate(gone);
+        UnityEngine.Object.Destroy(gone);
+        Player.Frame();
         tw.Update2(0.5f);
         Assert.True(a.localPosition == new Vector3(1, 0, 0) && b.position == new Vector3(0, 4, 0));
         Assert.True(b.localScale == new Vector3(2, 2, 2));
@@ -158,7 +159,7 @@ public class ComponentTests
         Assert.Equal((int)CompareFunction.NotEqual, mat.GetInt("_StencilComp"));
         Assert.Equal(1, mat.GetInt("_Stencil"));
         var free = Child(canvas.transform, "free").AddComponent<Image1>();
-        Assert.False(free.materialForRendering.HasProperty("_StencilComp"));
+        Assert.Equal(0, free.materialForRendering.GetInt("_StencilComp"));
         Assert.False(mask.IsRaycastLocationValid(new Vector2(550, 520), null));
         Assert.True(mask.IsRaycastLocationValid(new Vector2(700, 500), null));
         mask.enabled = false;
@@ -206,7 +207,7 @@ public class ComponentTests
         BaseFallowUI[] labels = { Label<CoinBuildFallow>(target), Label<TechBuildFallow>(target) };
         Player.Frame();
         Assert.All(labels, l => Assert.True(l.transform.position == new Vector3(540, 960, 0), l.transform.position.ToString()));
-        target.position += cam.right * 5;
+        target.position += cam.rotation * Vector3.right * 5;
         Player.Frame();
         Assert.All(labels, l => Assert.True(l.transform.position.x > 600));
         labels[0].clear();
