@@ -55,11 +55,7 @@ namespace Stubs
                 World.roots.Add(r);
                 all.AddRange(r.Tree(true));
             }
-            foreach (var g in all) foreach (var c in g.components.OfType<MonoBehaviour>()) World.behaviours.Add(c);
-            foreach (var g in all)
-                if (g.activeInHierarchy && !g.destroyed)
-                    foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
-                        if (!mb.awoken) { mb.awoken = true; World.Message(mb, "Awake"); if (mb.enabled) World.Message(mb, "OnEnable"); }
+            World.Enter(all);
         }
 
         static List<GameObject> Build(string file, bool asset)

@@ -108,13 +108,17 @@ namespace Stubs
                 if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)pair.Value, map);
             copy.name = src.name + "(Clone)";
             if (parent != null) copy._transform.SetParent(parent, worldStays); else roots.Add(copy);
-            var all = copy.Tree(true).ToList();
-            foreach (var g in all)
-                foreach (var c in g.components.ToList()) if (c is MonoBehaviour mb) behaviours.Add(mb);
-            foreach (var g in all)
-                if (g.activeInHierarchy)
-                    foreach (var mb in g.components.OfType<MonoBehaviour>().ToList()) Wake(mb);
+            Enter(copy.Tree(true).ToList());
             return copy;
+        }
+
+        /// <summary>New objects in the scene: their behaviours join the loop, and the active ones wake.</summary>
+        internal static void Enter(List<GameObject> all)
+        {
+            foreach (var g in all) behaviours.AddRange(g.components.OfType<MonoBehaviour>());
+            foreach (var g in all)
+                if (g.activeInHierarchy && !g.destroyed)
+                    foreach (var mb in g.components.OfType<MonoBehaviour>().ToList()) Wake(mb);
         }
 
         static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
