@@ -13,7 +13,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         internal Func<object> result;
         public Task<object> Task => task;
         public object Result => result?.Invoke();
-        public bool IsDone => task != null && task.IsCompleted;
     }
 
     public struct AsyncOperationHandle<T>

@@ -55,7 +55,6 @@ namespace UnityEngine
         public string text { get; }
         public TextAsset() { text = ""; }
         public TextAsset(string text) { this.text = text; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public class Mesh : Object
@@ -94,7 +93,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial;
-        public Material material { get => sharedMaterial ??= new Material(); set => sharedMaterial = value; }
     }
     public class MeshRenderer : Renderer { }
     /// <summary>Perspective camera looking along its forward axis, 60 degrees vertical, at the 1080x1920 screen.</summary>
@@ -125,7 +123,7 @@ namespace UnityEngine
         public void Stop() => playing = false;
     }
 
-    public class AnimationState { public float speed = 1f, time, normalizedTime; public string name; }
+    public class AnimationState { public float speed = 1f; public string name; }
 
     /// <summary>Records the clip it plays; clips have no length here, so the last one stays current.</summary>
     public class Animation : Behaviour
@@ -135,7 +133,6 @@ namespace UnityEngine
         public AnimationState this[string clip] => states.TryGetValue(clip, out var s) ? s : states[clip] = new AnimationState { name = clip };
         public bool Play() { current ??= states.Keys.FirstOrDefault() ?? "default"; return true; }
         public bool Play(string clip) { current = clip; _ = this[clip]; return true; }
-        public bool isPlaying => current != null;
     }
 
     /// <summary>Records Play/Stop; nothing is drawn.</summary>
@@ -210,9 +207,8 @@ namespace UnityEngine
     /// <summary>The Android side in place of the device: only the ad call is answered (see Stubs.AdBridge).</summary>
     public class AndroidJavaObject
     {
-        public readonly string className;
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-        public T GetStatic<T>(string field) => (T)(object)new AndroidJavaObject(className + "." + field);
+        public AndroidJavaObject(string className, params object[] args) { }
+        public T GetStatic<T>(string field) => (T)(object)new AndroidJavaObject(field);
         public void Call(string method, params object[] args)
         {
             if (method == "showRewardVideoAd") AdBridge.Show();
@@ -223,8 +219,7 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public event Action<AsyncOperation> completed;
-        public bool isDone { get; protected set; }
-        internal void Complete() { isDone = true; completed?.Invoke(this); }
+        internal void Complete() => completed?.Invoke(this);
     }
 }
 

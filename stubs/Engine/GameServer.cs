@@ -1,11 +1,12 @@
 // Stand-in for the game's HTTP server (remote settings and cloud saves): a small HttpListener on
 // 127.0.0.1 that the host and the tests start. Requests are answered on a background thread.
 using System;
-using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace Stubs
@@ -13,22 +14,30 @@ namespace Stubs
     /// <summary>
     /// GET /v2/cfg/{appid}: the settings file cfg.json (read on each request).
     /// GET /v2/save/{appid}/{uid}: the body last posted there, 404 when nothing is stored.
-    /// POST /v2/save/{appid}/{uid}: stores the body (in memory, kept across Stop/Start) and answers it.
+    /// POST /v2/save/{appid}/{uid}: stores the body (in memory, kept across Stop/Start, and in the
+    /// saves file when one is given) and answers it.
     /// </summary>
     public static class GameServer
     {
         static HttpListener listener;
-        static string origin;
-        static readonly ConcurrentDictionary<string, string> saves = new ConcurrentDictionary<string, string>();
+        static string origin, file;
+        static readonly Dictionary<string, string> saves = new Dictionary<string, string>();
 
         /// <summary>
         /// Starts the server on a free port if it is not running, points GAME_SERVER_ORIGIN at it
-        /// and returns that origin.
+        /// and returns that origin. A savesFile (JSON: "appid/uid" to the body) is read now and
+        /// written on each save, so the saves outlive the process.
         /// </summary>
-        public static string Start()
+        public static string Start(string savesFile = null)
         {
             lock (saves)
             {
+                if (savesFile != null)
+                {
+                    file = savesFile;
+                    if (File.Exists(file))
+                        foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file))) saves[kv.Key] = kv.Value;
+                }
                 if (listener == null)
                 {
                     var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -83,11 +92,16 @@ namespace Stubs
                 if (req.HttpMethod == "POST")
                 {
                     using (var reader = new StreamReader(req.InputStream, Encoding.UTF8))
-                        body = saves[key] = reader.ReadToEnd();
+                        body = reader.ReadToEnd();
+                    lock (saves)
+                    {
+                        saves[key] = body;
+                        if (file != null) File.WriteAllText(file, JsonSerializer.Serialize(saves));
+                    }
                 }
                 else if (req.HttpMethod == "GET")
                 {
-                    saves.TryGetValue(key, out body);
+                    lock (saves) saves.TryGetValue(key, out body);
                 }
             }
             byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");

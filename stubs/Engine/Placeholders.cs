@@ -32,8 +32,6 @@ namespace Stubs
             return files;
         }
 
-        public static bool Has(string key) => Files().ContainsKey(key);
-
         /// <summary>The inert prefab template for a key, or null when no placeholder answers it.</summary>
         public static GameObject Template(string key)
         {

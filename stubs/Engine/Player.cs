@@ -328,10 +328,14 @@ namespace Stubs
 
         public static GameObject Find(string name) => World.AllObjects().FirstOrDefault(g => g.name == name);
 
-        /// <summary>Taps the active button of that name, as a finger would.</summary>
+        /// <summary>Taps the active button of that name, as a finger would; "parent/name" takes the one under that parent.</summary>
         public static bool Click(string name)
         {
-            var go = World.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<UnityEngine.UI.Button>() != null);
+            int slash = name.LastIndexOf('/');
+            string parent = slash < 0 ? null : name.Substring(0, slash);
+            name = name.Substring(slash + 1);
+            var go = World.AllObjects().FirstOrDefault(g => g.name == name && (parent == null || g.transform.parent?.name == parent)
+                && g.activeInHierarchy && g.GetComponent<UnityEngine.UI.Button>() != null);
             var b = go?.GetComponent<UnityEngine.UI.Button>();
             if (b == null || !b.interactable || !b.enabled) return false;
             var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
@@ -404,7 +408,6 @@ namespace UnityEngine
         static bool down, pressedThisFrame, releasedThisFrame;
         static Vector3 pos;
         public static Vector3 mousePosition => pos;
-        public static bool GetMouseButton(int b) => b == 0 && down;
         public static bool GetMouseButtonDown(int b) => b == 0 && pressedThisFrame;
         public static bool GetMouseButtonUp(int b) => b == 0 && releasedThisFrame;
         internal static void Set(Vector3 p, bool isDown)
@@ -422,19 +425,15 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, string> values = new Dictionary<string, string>();
-        static string file;
         public static int GetInt(string key, int def = 0) => values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : def;
         public static void SetInt(string key, int v) => values[key] = v.ToString(CultureInfo.InvariantCulture);
         public static string GetString(string key, string def = "") => values.TryGetValue(key, out var v) ? v : def;
         public static void SetString(string key, string v) => values[key] = v;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteAll() => values.Clear();
-        public static void Save() { if (file != null) SaveFile(file); }
 
         /// <summary>One key per line: the key, a tab, the value with \ and newlines escaped.</summary>
         public static void LoadFile(string path)
         {
-            file = path;
             values.Clear();
             if (!File.Exists(path)) return;
             foreach (var line in File.ReadAllLines(path))
@@ -452,7 +451,6 @@ namespace UnityEngine
         }
         public static void SaveFile(string path)
         {
-            file = path;
             File.WriteAllLines(path, values.Select(kv => kv.Key + "\t" + kv.Value.Replace("\\", "\\\\").Replace("\n", "\\n")));
         }
     }

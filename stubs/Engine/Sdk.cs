@@ -1,5 +1,5 @@
-// Stand-ins for outside packages the game names: Cinemachine virtual cameras (Follow, LookAt, which is
-// live), the A/B testing SDK (plain: Init answers Success on a later frame, experiments give the
+// Stand-ins for outside packages the game names: Cinemachine virtual cameras (Follow and LookAt only),
+// the A/B testing SDK (plain: Init answers Success on a later frame, experiments give the
 // defaults they are asked with, Track logs), and namespaces the scripts import but take nothing from.
 using System;
 using System.Collections.Generic;

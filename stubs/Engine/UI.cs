@@ -14,8 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => listeners.Add(a);
-        public void RemoveListener(UnityAction a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToList()) l(); }
     }
 }
@@ -50,7 +48,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-    public class Canvas : Behaviour { public bool overrideSorting; }
+    public class Canvas : Behaviour { }
 
     public static class RectTransformUtility
     {
@@ -155,7 +153,7 @@ namespace UnityEngine.UI
 
     public static class MaskUtilities
     {
-        /// <summary>The top canvas above t, or the canvas that overrides sorting first.</summary>
+        /// <summary>The top canvas above t (no canvas here overrides sorting).</summary>
         public static Transform FindRootSortOverrideCanvas(Transform t)
         {
             Transform found = null;
@@ -164,7 +162,6 @@ namespace UnityEngine.UI
                 var c = p.GetComponent<Canvas>();
                 if (c == null || !c.enabled) continue;
                 found = p;
-                if (c.overrideSorting) break;
             }
             return found;
         }

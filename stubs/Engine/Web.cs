@@ -39,7 +39,6 @@ namespace UnityEngine.Networking
         public Result result { get; private set; } = Result.InProgress;
         public long responseCode { get; private set; }
         public string error { get; private set; }
-        readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 
         public UnityWebRequest(string url, string method = "GET") { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler d, UploadHandler u) : this(url, method) { downloadHandler = d; uploadHandler = u; }
@@ -47,7 +46,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string url) => new UnityWebRequest(url, "GET", new DownloadHandlerBuffer(), null);
         public static UnityWebRequest Post(string url, string body, string contentType) =>
             new UnityWebRequest(url, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(body ?? "")) { contentType = contentType });
-        public void SetRequestHeader(string name, string value) => headers[name] = value;
 
         /// <summary>The origin a request really goes to: GAME_SERVER_ORIGIN when set.</summary>
         public static string Redirect(string url)
@@ -81,10 +79,8 @@ namespace UnityEngine.Networking
                 if (uploadHandler?.data != null)
                 {
                     msg.Content = new ByteArrayContent(uploadHandler.data);
-                    var ct = uploadHandler.contentType ?? (headers.TryGetValue("Content-Type", out var h) ? h : null);
-                    if (ct != null) msg.Content.Headers.TryAddWithoutValidation("Content-Type", ct);
+                    if (uploadHandler.contentType != null) msg.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
                 }
-                foreach (var kv in headers) if (kv.Key != "Content-Type") msg.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
                 using var resp = await client.SendAsync(msg, cts.Token).ConfigureAwait(false);
                 responseCode = (long)resp.StatusCode;
                 var body = await resp.Content.ReadAsByteArrayAsync(cts.Token).ConfigureAwait(false);

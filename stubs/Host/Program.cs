@@ -1,7 +1,7 @@
-// Stand-in for Unity's player: starts the game's server stand-in, keeps PlayerPrefs in a file
-// between starts, loads the start scene placeholder, runs the frame loop and takes typed commands
+// Stand-in for Unity's player: starts the game's server stand-in, keeps PlayerPrefs and the server's
+// cloud saves in files between starts, loads the start scene placeholder, runs the frame loop and takes typed commands
 // (from a person, a file or a pipe), one a line:
-//   click <object name> | press x y | move x y | release | wait <seconds> | quit
+//   click <object name or parent/name> | press x y | move x y | release | wait <seconds> | quit
 // Pointer points are screen pixels (1080 x 1920, origin bottom-left). The game's Debug.Log lines
 // go to the console.
 using System;
@@ -9,19 +9,20 @@ using System.Globalization;
 using Stubs;
 using UnityEngine;
 
-string prefs = "prefs.txt";
+string prefs = "prefs.txt", saves = "saves.json";
 for (int i = 0; i + 1 < args.Length; i++)
 {
     if (args[i] == "--prefs") prefs = args[i + 1];
+    if (args[i] == "--saves") saves = args[i + 1];
 }
 
-GameServer.Start();
+GameServer.Start(saves);
 PlayerPrefs.LoadFile(prefs);
 Player.Boot("Start");
 // Unity's part ends where the game shows its main panel; a few seconds at most.
 Player.RunUntil(() => sm.ui != null && sm.ui.panel<GamePanel>() != null, 10);
 Player.Run(1);
-Console.WriteLine("[Host] ready: click <name> | press x y | move x y | release | wait <seconds> | quit");
+Console.WriteLine("[Host] ready: click <name or parent/name> | press x y | move x y | release | wait <seconds> | quit");
 
 string line;
 while ((line = Console.ReadLine()) != null)

@@ -7,12 +7,8 @@ using Xunit;
 
 public class PanelTests
 {
-    /// <summary>Taps the ButtonToggle of a settings row and lets the frame run.</summary>
-    private static void Toggle(string view)
-    {
-        Player.Find(view).GetComponentsInChildren<Button>()[0].onClick.Invoke();
-        Player.Run(0.5f);
-    }
+    /// <summary>Taps the ButtonToggle of a settings row, as the host's "click row/ButtonToggle" does.</summary>
+    private static void Toggle(string view) => Play.Click(view + "/ButtonToggle");
 
     private static bool On(string view) => Player.Find(view).transform.Find("ButtonToggle/ON").gameObject.activeSelf;
 

@@ -49,27 +49,33 @@ public class ServiceTests
         File.Delete(Carry);
     }
 
+    /// <summary>The server's saves file, as the host keeps it between starts.</summary>
+    private static string Saves => Path.Combine(AppContext.BaseDirectory, "saves.json");
+
     [Fact]
-    public void CloudSaveReachesNewDevice()
+    public void CloudSaveReachesNewDeviceAfterServerRestart()
     {
         Fresh.Run(static () =>
         {
+            GameServer.Start(Saves);
             Play.Boot();
             gm.playerData.AddGold(250);
             Player.Run(0.5f);
-            File.WriteAllLines(Carry, new[] { AbChoiceManager.Instance.uuid, Environment.GetEnvironmentVariable("GAME_SERVER_ORIGIN") });
+            File.WriteAllText(Carry, AbChoiceManager.Instance.uuid);
+            GameServer.Stop();
         });
-        // A new device: the same server, and of this player's PlayerPrefs only the uuid.
+        // A new device and a new server process: of this player's PlayerPrefs only the uuid.
         Fresh.Run(static () =>
         {
-            var carried = File.ReadAllLines(Carry);
-            PlayerPrefs.SetString("uuid", carried[0]);
-            Environment.SetEnvironmentVariable("GAME_SERVER_ORIGIN", carried[1]);
-            BootOnCurrentServer();
+            GameServer.Start(Saves);
+            PlayerPrefs.SetString("uuid", File.ReadAllText(Carry));
+            Play.Boot();
             Assert.Equal(250, gm.playerData.ItemCount(ItemId.Gold));
             Assert.Equal("250", sm.ui.panel<GamePanel>().lbl_gold.text);
+            GameServer.Stop();
         });
         File.Delete(Carry);
+        File.Delete(Saves);
     }
 
     [Fact]
