@@ -35,6 +35,8 @@ public class AudioManager : MonoBehaviour
 
     public void playHuoJian()
     {
+        // stopHuoJian's fade ends by stopping the source.
+        if (!bgmAS.isPlaying) bgmAS.Play();
         StartCoroutine(StartMusic(bgmAS, gm.account.soundVolume));
     }
 
@@ -250,9 +252,13 @@ public class AudioManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The music setting mutes or unmutes the looping source; its volume is the rocket's, left to
+    /// playHuoJian and stopHuoJian.
+    /// </summary>
     public void setBGMVolume()
     {
-        bgmAS.volume = gm.account.musicVolume;
+        bgmAS.mute = gm.account.musicVolume == 0;
     }
 
     /// <summary>

@@ -45,14 +45,30 @@ public class PlaneControl : MonoBehaviour
         yaw = Mathf.Atan2(dir.x, dir.z) * Mathf.Rad2Deg;
         isFly = true;
         stop = false;
+        // The propeller and engine loops start once a stage; GamePanel.setType stops them on Wait and Finish.
+        if (!sm.stage.curStageItem.isPlayingSound)
+        {
+            sm.stage.curStageItem.isPlayingSound = true;
+            sm.audio.playSoundLoopFade("luoxuanjiang");
+            sm.audio.playSoundLoopFade("machine");
+        }
     }
 
     /// <summary>
-    /// 1 turns the rocket on, 0 off.
+    /// 1 turns the rocket and its sound on, 0 off and puts the flame out.
     /// </summary>
     public void setPush(int push)
     {
         this.push = push;
+        if (push == 1)
+        {
+            sm.audio.playHuoJian();
+        }
+        else
+        {
+            sm.audio.stopHuoJian();
+            fx.Stop();
+        }
     }
 
     /// <summary>

@@ -55,8 +55,8 @@ public class SettingPanel : BasePanel
     void musicClick() {
         if (gm.account.musicVolume > 0.5f) gm.account.musicVolume = 0;
         else gm.account.musicVolume = 1;
-        // Music volume must be applied to the playing BGM now; sound and vibrate are read when
-        // used.
+        // The music setting must mute or unmute the looping source now; sound and vibrate are read
+        // when used.
         sm.audio.setBGMVolume();
         music.reset(gm.account.musicVolume == 1);
     }

@@ -116,7 +116,7 @@ namespace UnityEngine
         float vol = 1f, startedAt;
         bool playing;
         public AudioClip clip;
-        public bool loop;
+        public bool loop, mute;
         public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
         public bool isPlaying => playing && (loop || clip == null || Time.time - startedAt < clip.length);
         public void Play() { playing = true; startedAt = Time.time; }
@@ -141,6 +141,7 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public int playCount;
         public void Play() { isPlaying = true; playCount++; }
+        public void Stop() => isPlaying = false;
     }
 
     public struct Bounds

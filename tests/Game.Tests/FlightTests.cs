@@ -14,6 +14,9 @@ public class FlightTests
         var stage = BootReturning();
         Launch(stage);
         Player.Run(1);
+        // The launch starts the propeller and engine loops, once for the stage.
+        Assert.True(stage.isPlayingSound);
+        Assert.All(new[] { "luoxuanjiang", "machine" }, n => Assert.True(Source(n).isPlaying && Source(n).loop && Source(n).volume > 0));
         // A drag to the right shows the joystick and turns the plane right.
         Player.Press(540, 800);
         Player.Frame();
@@ -30,12 +33,37 @@ public class FlightTests
         Vector3 at = stage.plane.transform.position;
         Assert.True(Player.Find("FlagPole").activeSelf);
         Assert.Equal(at, Player.Find("FlagPole").transform.position);
+        Assert.False(Source("luoxuanjiang").isPlaying || Source("machine").isPlaying, "the loops outlived the flight");
         Assert.Equal(dis + "M", Player.Find("FloatingText(Clone)").GetComponentInChildren<TextMeshProUGUI>().text);
         // One coin per 10 of the reward, at most 10.
         Assert.Equal(10, stage.GetComponentsInChildren<GoldParticle>().Length);
         var result = OpenResult();
         Assert.Equal(dis + "M", Label(result, "lbl_dis"));
         Assert.Equal("新的记录！", Label(result, "lbl_title"));
+        Assert.Empty(Player.Errors);
+    });
+
+    [Fact]
+    public void RocketSoundAndFlameLastAsLongAsEachPush() => Fresh.Run(static () =>
+    {
+        var stage = BootReturning();
+        gm.buff.upBuff(BuffType.FlyTime);
+        // Two flights, so the second push finds the sound stopped by the first one's end.
+        for (int flight = 0; flight < 2; flight++)
+        {
+            Launch(stage);
+            var rocket = Source("huojian");
+            var flame = SMTool.Find<ParticleSystem>(stage.plane.gameObject, "rocketFx");
+            Play.Click("AddSpeed");
+            Assert.True(rocket.isPlaying && rocket.volume > 0.2f && flame.isPlaying, "flight " + flight);
+            Assert.True(Player.RunUntil(() => !rocket.isPlaying, gm.buff.getValue(BuffType.FlyTime) + 1), "the rocket sound outlived the push");
+            Assert.Equal(0f, rocket.volume);
+            Assert.False(flame.isPlaying);
+            Land(stage);
+            OpenResult();
+            Play.Click("Exit Button");
+            Player.Run(2);
+        }
         Assert.Empty(Player.Errors);
     });
 
@@ -195,6 +223,8 @@ public class FlightTests
         Assert.True(Player.RunUntil(() => sm.ui.panel<ResultPanel>()?.gameObject.activeSelf == true, 3), "no ResultPanel");
         return sm.ui.panel<ResultPanel>();
     }
+
+    static AudioSource Source(string clip) => GameObject.Find("gameHolder").GetComponents<AudioSource>().First(a => a.clip?.name == clip);
 
     static string Label(Component panel, string name) => SMTool.Find<TextMeshProUGUI>(panel.gameObject, name).text;
 

@@ -22,7 +22,7 @@ public class PanelTests
     }
 
     [Fact]
-    public void SettingsTogglesAreKeptAndMusicDrivesTheBgm() => Fresh.Run(static () =>
+    public void SettingsTogglesAreKeptAndMusicMutesTheLoop() => Fresh.Run(static () =>
     {
         PlayerPrefs.SetInt("guideShootCount", 3);
         PlayerPrefs.SetInt("soundVolume", 0);
@@ -35,14 +35,16 @@ public class PanelTests
         Assert.Equal(1, PlayerPrefs.GetInt("soundVolume"));
         Assert.True(On("ToggleView_Sound"));
 
-        var bgm = Sources().Single(a => a.clip?.name == "huojian");
+        // Music mutes the looping source; its volume stays the rocket's, silent while none burns.
+        var loop = Sources().Single(a => a.clip?.name == "huojian");
         Toggle("ToggleView_Music");
         Assert.Equal(0, PlayerPrefs.GetInt("musicVolume"));
-        Assert.Equal(0f, bgm.volume);
+        Assert.True(loop.mute);
         Assert.False(On("ToggleView_Music"));
         Toggle("ToggleView_Music");
         Assert.Equal(1, PlayerPrefs.GetInt("musicVolume"));
-        Assert.Equal(1f, bgm.volume);
+        Assert.False(loop.mute);
+        Assert.Equal(0f, loop.volume);
 
         Toggle("ToggleView_Haptic");
         Assert.Equal(0, PlayerPrefs.GetInt("isVibrate"));
