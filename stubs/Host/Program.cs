@@ -1,6 +1,6 @@
 // Stand-in for Unity's player: starts the game's server stand-in, keeps PlayerPrefs and the server's
-// cloud saves in files between starts, loads the start scene placeholder, runs the frame loop and takes typed commands
-// (from a person, a file or a pipe), one a line:
+// cloud saves in files between starts, loads the start scene placeholder, runs the frame loop and
+// takes typed commands (from a person, a file or a pipe), one a line:
 //   click <object name or parent/name> | press x y | move x y | release | wait <seconds> | quit
 // Pointer points are screen pixels (1080 x 1920, origin bottom-left). The game's Debug.Log lines
 // go to the console.
