@@ -224,7 +224,7 @@ public class FlightTests
         return sm.ui.panel<ResultPanel>();
     }
 
-    static AudioSource Source(string clip) => GameObject.Find("gameHolder").GetComponents<AudioSource>().First(a => a.clip?.name == clip);
+    static AudioSource Source(string clip) => Play.Sources().First(a => a.clip?.name == clip);
 
     static string Label(Component panel, string name) => SMTool.Find<TextMeshProUGUI>(panel.gameObject, name).text;
 

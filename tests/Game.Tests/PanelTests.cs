@@ -2,7 +2,6 @@ using System.Linq;
 using Stubs;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class PanelTests
@@ -11,8 +10,6 @@ public class PanelTests
     private static void Toggle(string view) => Play.Click(view + "/ButtonToggle");
 
     private static bool On(string view) => Player.Find(view).transform.Find("ButtonToggle/ON").gameObject.activeSelf;
-
-    private static AudioSource[] Sources() => GameObject.Find("gameHolder").GetComponents<AudioSource>();
 
     /// <summary>Settings, then the description tapped six times (the hidden debug entry).</summary>
     private static void OpenDebug()
@@ -30,13 +27,13 @@ public class PanelTests
         Play.Click("btn_set");
         // Sound was off in the last session: the toggle shows it and taps play nothing.
         Assert.False(On("ToggleView_Sound"));
-        Assert.DoesNotContain(Sources(), a => a.clip?.name == "click");
+        Assert.DoesNotContain(Play.Sources(), a => a.clip?.name == "click");
         Toggle("ToggleView_Sound");
         Assert.Equal(1, PlayerPrefs.GetInt("soundVolume"));
         Assert.True(On("ToggleView_Sound"));
 
         // Music mutes the looping source; its volume stays the rocket's, silent while none burns.
-        var loop = Sources().Single(a => a.clip?.name == "huojian");
+        var loop = Play.Sources().Single(a => a.clip?.name == "huojian");
         Toggle("ToggleView_Music");
         Assert.Equal(0, PlayerPrefs.GetInt("musicVolume"));
         Assert.True(loop.mute);
@@ -50,7 +47,7 @@ public class PanelTests
         Assert.Equal(0, PlayerPrefs.GetInt("isVibrate"));
         Assert.False(On("ToggleView_Haptic"));
         Play.Click("Exit Button");
-        Assert.Contains(Sources(), a => a.clip?.name == "click");
+        Assert.Contains(Play.Sources(), a => a.clip?.name == "click");
         Assert.Empty(Player.Errors);
     });
 

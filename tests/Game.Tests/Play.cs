@@ -27,6 +27,9 @@ public static class Play
         Player.Frame();
     }
 
+    /// <summary>The AudioSources that AudioManager keeps on gameHolder.</summary>
+    public static AudioSource[] Sources() => GameObject.Find("gameHolder").GetComponents<AudioSource>();
+
     public static void Click(string name)
     {
         Assert.True(Player.Click(name), "no active button " + name);
