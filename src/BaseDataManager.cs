@@ -172,13 +172,14 @@ public class BaseDataManager
         if (baseData == null)
         {
             Debug.Log("---数据异常!!" + saveName);
-            baseData = new BaseSaveData();
+            baseData = new T();
         }
     }
 
     /// <summary>
-    /// With isNow false the data is only staged and canSave stays set. Whether the server is also
-    /// updated depends on isRemote from init, not on which save method is called.
+    /// With isNow false the data is only staged and canSave stays set; gm.Update2 writes it on the
+    /// next frame. Whether the server is also updated depends on isRemote from init, not on which
+    /// save method is called.
     /// </summary>
     public void saveLocal(BaseSaveData saveData, bool isNow = true)
     {
@@ -200,7 +201,7 @@ public class BaseDataManager
         }
     }
 
-    private void basesave()
+    public void basesave()
     {
         // canSave makes one staged save write at most once.
         if (!canSave)

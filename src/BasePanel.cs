@@ -54,8 +54,8 @@ public class BasePanel : MonoBehaviour
 		// isClose is set at once, although the object stays active until the delayed task runs.
 		isClose = true;
 		// The delay lets a close animation play before deactivation; hide(0) deactivates on the
-		// next task tick.
-		sm.delay.AddTimeTask(() => { gameObject.SetActive(false); }, waitTime, -1);
+		// next task tick. A show within the delay keeps the panel active.
+		sm.delay.AddTimeTask(() => { if (isClose) gameObject.SetActive(false); }, waitTime, -1);
 	}
 
 	public virtual void setMessage(string args) { }

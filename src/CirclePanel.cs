@@ -59,10 +59,10 @@ public class CirclePanel : BasePanel
 	public void createCircleButton()
 	{
 		// Delayed 0.5 s so the platform club button is placed over AddButton after the panel is
-		// laid out.
+		// laid out; a panel closed by then gets none.
 		sm.delay.AddTimeTask(() =>
 		{
-			if (gm.account.circlePro == 0)
+			if (gm.account.circlePro == 0 && !isClose)
 			{
 				PlatformWeixin.createGameClubButton(sm.ui.layer_top.gameObject, AddButton, () =>
 				{

@@ -33,13 +33,15 @@ public class DelayManager
         }
 
         // Walks backwards so RemoveAt keeps lower indices valid; tasks a callback adds land above
-        // i and wait for the next Update.
+        // i and wait for the next Update. A due task is removed before its callback runs, and i is
+        // checked again, because the callback may clear the list.
         for (int i = taskTimeLst.Count - 1; i >= 0; i--)
         {
-            if (nowTime >= taskTimeLst[i].destTime)
+            if (i < taskTimeLst.Count && nowTime >= taskTimeLst[i].destTime)
             {
-                taskTimeLst[i].callback();
+                var task = taskTimeLst[i];
                 taskTimeLst.RemoveAt(i);
+                task.callback();
             }
         }
     }

@@ -214,6 +214,7 @@ public class FactorManager
                 Debug.Log("加载本地");
             }
             callback();
+            webRequest.Dispose();
         };
     }
 

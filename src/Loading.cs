@@ -182,6 +182,7 @@ public class Loading : MonoBehaviour
                 {
                     Debug.Log(string.Format("远程图片异常: {0}, {1}", webRequest.responseCode, webRequest.error));
                 }
+                webRequest.Dispose();
             };
         }
     }

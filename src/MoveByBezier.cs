@@ -60,8 +60,8 @@ public class MoveByBezier : MonoBehaviour
   private void itemMoveByParabolaLocal()
   {
     ++this.itemMoveIndex;
-    // The end check runs before indexing, so a list of zero or one point finishes at once and goes
-    // straight to release and callback.
+    // The end check runs before indexing, so an empty list finishes at once and goes straight to
+    // release and callback; one point is one segment.
     if (this.itemMoveIndex >= this.LinePathPosArr.Count)
     {
       sm.pool.ReleaseListV3(this.LinePathPosArr);
@@ -170,8 +170,13 @@ public class MoveByBezier : MonoBehaviour
     }
     else
     {
-      // Unlike the local version, this path does not kill a previous tween before replacing
-      // moveTween.
+      // As in the local version, a tween still running is killed before the next starts.
+      if (this.moveTween != null)
+      {
+        this.moveTween.Kill();
+        this.moveTween = null;
+      }
+
       this.moveTween = this.transform.DOMove(this.LinePathPosArr[this.itemMoveIndex],
               this.perPointMoveTime)
           .SetEase(Ease.Linear)

@@ -40,9 +40,9 @@ public class PanelTest : MonoBehaviour
     {
         var eventProperties = new Dictionary<string, string>();
         ABetterChoiceAPI.Track("adcount", eventProperties);
-        // A missing experiment gives null through ?. here. The next line has no such guard.
+        // A missing experiment gives null through ?. here and on the next line.
         string title = ABetterChoiceAPI.GetExperiment("1737767363")?.GetStringValue("testdemo", "0");
-        Debug.Log(ABetterChoiceAPI.GetExperiment("layer1").GetIntValue("default", 0));
+        Debug.Log(ABetterChoiceAPI.GetExperiment("layer1")?.GetIntValue("default", 0));
         Debug.Log(title);
         
     }

@@ -157,10 +157,11 @@ public class SMMath
     }
 
     axis = System.Numerics.Vector3.Normalize(axis);
-    // The dot product is divided by both lengths to get the angle between them. A zero-length
-    // input gives NaN here.
-    float angle = (float)Math.Acos((double)(System.Numerics.Vector3.Dot(v1, v1Rotated) /
-        (v1.Length() * v1Rotated.Length())));
+    // The dot product is divided by both lengths to get the angle between them, clamped to
+    // [-1, 1] so rounding on parallel vectors can't leave Acos's range. A zero-length input gives
+    // NaN here.
+    float angle = (float)Math.Acos(Math.Clamp((double)(System.Numerics.Vector3.Dot(v1, v1Rotated) /
+        (v1.Length() * v1Rotated.Length())), -1, 1));
     return Matrix4x4.CreateFromQuaternion(Quaternion.CreateFromAxisAngle(axis, angle));
   }
 }

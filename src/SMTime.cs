@@ -19,9 +19,9 @@ public class SMTime
 	
 	public static int nowInt()
 	{
-		// Seconds since year 1 are around 6×10^10, which does not fit in an int, so this cast
-		// overflows.
-		return (int)(DateTime.Now.Ticks /10000000);
+		// Seconds since 1970 in local time: seconds since year 1 (around 6×10^10) do not fit in an
+		// int.
+		return (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) /10000000);
 	}
 	
 	public static float getCurTimeMS()
@@ -86,7 +86,7 @@ public class SMTime
         int dayCount = (int)t.TotalDays;//从时间差获取总天数
 
         //获取随机天数，并从开始天数中添加随机的天数
-        int dayIndex = ran.Next(dayCount);
+        int dayIndex = ran.Next(dayCount + 1);
         return start.AddDays(dayIndex).ToString("yyyy-MM-dd");
     }
 

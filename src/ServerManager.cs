@@ -45,6 +45,7 @@ public class ServerManager : Singleton<ServerManager>
                 Debug.Log(string.Format("加载远程数据异常: {0}, {1}", webRequest.responseCode, webRequest.error));
             }
             callback();
+            webRequest.Dispose();
         };
     }
 
@@ -78,6 +79,7 @@ public class ServerManager : Singleton<ServerManager>
             {
                 Debug.Log(string.Format("上传远程数据异常: {0}, {1}", webRequest.responseCode, webRequest.error));
             }
+            webRequest.Dispose();
         };
     }
 

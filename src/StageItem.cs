@@ -161,7 +161,7 @@ public class StageItem : MonoBehaviour
         sm.ui.panel<GuidePanel>()?.hideMoveGuide();
         // maxDis - dis is the distance flown. It reaches maxDis only when dis is 0, meaning the
         // plane passed the finish.
-        if ((int)(maxDis - dis) >= maxDis)
+        if (maxDis - dis >= maxDis)
         {
             Debug.Log("----即将展示胜利页面----");
             await sm.ui.openPanel2<WinPanel>();
@@ -196,9 +196,10 @@ public class StageItem : MonoBehaviour
             biaojiAni.Play("biaoji");
             sm.audio.playSound("flag", true);
 
-            // The base reward equals the metres flown. The extra reward is that amount scaled by
-            // the Income buff and floored at 0. For example, 137 flown at 1.5 gives 137 and 206.
-            int reward = (int)Math.Round(maxDis - dis);
+            // The base reward equals the whole metres flown, as shown. The extra reward is that
+            // amount scaled by the Income buff and floored at 0. For example, 137 flown at 1.5 gives
+            // 137 and 206.
+            int reward = (int)(maxDis - dis);
             int extraReward = (int)Math.Round((double)(reward * gm.buff.getValue(BuffType.Income)));
 
             if (extraReward < 0)

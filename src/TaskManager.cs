@@ -34,13 +34,15 @@ public class TaskManager
         }
 
         // Walks backwards so RemoveAt(i) does not skip entries. A callback that adds tasks appends
-        // past i, and those wait until the next frame.
+        // past i, and those wait until the next frame. A due task is removed before its callback
+        // runs, and i is checked again, because the callback may clear the list.
         for (int i = taskTimeLst.Count - 1; i >= 0; i--)
         {
-            if (nowTime >= taskTimeLst[i].destTime)
+            if (i < taskTimeLst.Count && nowTime >= taskTimeLst[i].destTime)
             {
-                taskTimeLst[i].callback.Invoke();
+                var task = taskTimeLst[i];
                 taskTimeLst.RemoveAt(i);
+                task.callback.Invoke();
 
             }
         }

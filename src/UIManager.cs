@@ -132,9 +132,10 @@ public class UIManager
         if (waitPanelList.Count > 0)
         {
             // The 0.6 s delay lets the closing panel finish hiding before the next queued one
-            // appears.
+            // appears. A second close within the delay may have emptied the queue.
             sm.delay.AddTimeTask(async () =>
             {
+                if (waitPanelList.Count == 0) return;
                 string plname = waitPanelList[0];
                 string str = waitMessage[0];
                 if (panelDic.ContainsKey(plname))

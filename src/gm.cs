@@ -38,11 +38,16 @@ public class gm
     /// </summary>
     static float timer = FactorManager.Instance.serverUpdateInt;
     /// <summary>
-    /// Counts down in seconds and autosaves remotely each time the interval runs out, then resets
-    /// to the full interval.
+    /// Writes staged saves, then counts down in seconds and autosaves remotely each time the
+    /// interval runs out, then resets to the full interval.
     /// </summary>
     public static void Update2(float dt)
     {
+        // Saves staged with isNow false are written here, each at most once.
+        foreach (BaseDataManager manager in baseDataManagerList)
+        {
+            manager.basesave();
+        }
         timer -= dt;
         if (timer<=0)
         {

@@ -1,6 +1,7 @@
 // Stand-ins for outside packages the game names: Cinemachine virtual cameras (Follow and LookAt only),
 // the A/B testing SDK (plain: Init answers Success on a later frame, experiments give the
-// defaults they are asked with, Track logs), and namespaces the scripts import but take nothing from.
+// defaults they are asked with, or null for those a test marks missing, Track logs), and
+// namespaces the scripts import but take nothing from.
 using System;
 using System.Collections.Generic;
 using Stubs;
@@ -41,7 +42,9 @@ namespace AbcSDKSpace
                 return true;
             });
         }
-        public static Experiment GetExperiment(string name) => new Experiment(name);
+        /// <summary>Experiments not configured for this user: GetExperiment gives null for them. Empty unless a test names some.</summary>
+        public static readonly HashSet<string> Missing = new HashSet<string>();
+        public static Experiment GetExperiment(string name) => Missing.Contains(name) ? null : new Experiment(name);
         public static void Track(string eventName, Dictionary<string, string> properties) => Debug.Log("[ABetterChoice] track " + eventName);
     }
 }

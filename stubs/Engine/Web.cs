@@ -55,6 +55,9 @@ namespace UnityEngine.Networking
             return origin.TrimEnd('/') + u.PathAndQuery;
         }
 
+        /// <summary>Nothing native is held here to release.</summary>
+        public void Dispose() { }
+
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using AbcSDKSpace;
 using Cinemachine;
 using Stubs;
 using TMPro;
@@ -85,6 +86,14 @@ public class ComponentTests
         Assert.True(Player.RunUntil(() => { first |= go.transform.localPosition == p0; return done; }, 3));
         Assert.True(first, "the first sampled point was skipped");
         Assert.True(go.transform.localPosition == e);
+        // a world move restarted halfway stops the first one: one callback, at the new end
+        int calls = 0;
+        mb.initWorldPos_tween(e, s, o, 0.8f, 8, () => calls++);
+        Player.Run(0.4f);
+        mb.initWorldPos_tween(go.transform.position, o, e, 0.8f, 8, () => calls++);
+        Player.Run(2);
+        Assert.Equal(1, calls);
+        Assert.True(go.transform.position == o);
     });
 
     [Fact]
@@ -343,6 +352,8 @@ public class ComponentTests
     [Fact]
     public void PanelTestStartsSdkThenReadsExperiments() => Fresh.Run(static () =>
     {
+        // the SDK returns no layer1 experiment for this user
+        ABetterChoiceAPI.Missing.Add("layer1");
         var log = new StringWriter();
         Player.Log = log;
         new GameObject("panelTest").AddComponent<PanelTest>();

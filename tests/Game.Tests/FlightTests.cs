@@ -107,7 +107,7 @@ public class FlightTests
         for (int i = 0; i < 3; i++) gm.buff.upBuff(BuffType.Income);
         Launch(stage);
         Land(stage);
-        int expected = (int)Math.Round(Math.Round(stage.plane.transform.position.z) * gm.buff.getValue(BuffType.Income));
+        int expected = (int)Math.Round((int)stage.plane.transform.position.z * gm.buff.getValue(BuffType.Income));
         Assert.Equal("x1.3", Label(OpenResult(), "lbl_buff"));
         Play.Click("Exit Button");
         Player.Run(2);
@@ -121,7 +121,7 @@ public class FlightTests
         var stage = BootReturning();
         Launch(stage);
         Land(stage);
-        int reward = (int)Math.Round(stage.plane.transform.position.z);
+        int reward = (int)stage.plane.transform.position.z;
         var result = OpenResult();
         AdBridge.Next = "OnVideoFailed";
         Play.Click("Ad Button");
@@ -151,7 +151,7 @@ public class FlightTests
     public void ReachingTheEndOpensWinPanelThenNextStage() => Fresh.Run(static () =>
     {
         var stage = BootReturning();
-        // A strong slingshot carries a full pull past the end node.
+        // A strong slingshot carries a full pull past the end node (at z 999.5 in the placeholder, off a whole metre).
         for (int i = 0; i < 80; i++) gm.buff.upBuff(BuffType.Speed);
         Player.Run(4);
         Launch(stage);

@@ -30,8 +30,8 @@ public class LibraryTests
     {
         var r = SMMath.colRotate(Vector3.right, Vector3.up, Vector3.up);
         Assert.True(Vector3.Distance(new Vector3(-1, 0, 0), r) < 1e-4f, r.ToString());
-        // parallel pair: no cross product, the fallback axis turns by zero
-        var same = SMMath.colRotate(Vector3.right, Vector3.right * 2, new Vector3(1, 2, 3));
+        // parallel pair: no cross product, the fallback axis turns by zero (their cosine rounds above 1)
+        var same = SMMath.colRotate(new Vector3(0.1f, 0.1f, 0.1f), new Vector3(0.2f, 0.2f, 0.2f), new Vector3(1, 2, 3));
         Assert.True(Vector3.Distance(new Vector3(1, 2, 3), same) < 1e-4f, same.ToString());
         Assert.Equal(307, SMMath.Vector2IntToInt(new Vector2Int(3, 7)));
     });
@@ -43,6 +43,7 @@ public class LibraryTests
         Assert.Equal("02:05", SMTime.getTimeForHMS(125L));
         var d = DateTime.Now;
         Assert.Equal(d.Year * 10000 + d.Month * 100 + d.Day, SMTime.nowDay());
+        Assert.InRange((double)SMTime.nowInt(), (d - DateTime.UnixEpoch).TotalSeconds - 1, (DateTime.Now - DateTime.UnixEpoch).TotalSeconds + 1);
         var dates = SMTime.getRandomTime(2020, 2021, 20);
         Assert.Equal(20, dates.Count);
         Assert.All(dates, s => Assert.InRange(DateTime.Parse(s), new DateTime(2020, 1, 1), new DateTime(2021, 12, 31)));
@@ -188,6 +189,11 @@ public class LibraryTests
         clear();
         Step();
         Assert.False(exists(3));
+        Assert.Equal(3, log.Count);
+        // a due callback that clears the list drops the other due task, and the update goes on
+        add(() => log.Add("f"), 0, -1);
+        add(clear, 0, -1);
+        Step();
         Assert.Equal(3, log.Count);
     }
 

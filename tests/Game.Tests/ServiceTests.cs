@@ -49,6 +49,16 @@ public class ServiceTests
         File.Delete(Carry);
     }
 
+    [Fact]
+    public void StagedSaveIsWrittenOnTheNextFrame() => Fresh.Run(static () =>
+    {
+        Play.Boot();
+        gm.buff.saveLocal(new BuffSaveDataAll(), false);
+        Assert.NotEqual("{\"buffSaves\":{}}", PlayerPrefs.GetString("buffData"));
+        Player.Frame();
+        Assert.Equal("{\"buffSaves\":{}}", PlayerPrefs.GetString("buffData"));
+    });
+
     /// <summary>The server's saves file, as the host keeps it between starts.</summary>
     private static string Saves => Path.Combine(AppContext.BaseDirectory, "saves.json");
 

@@ -1,3 +1,4 @@
+using AbcSDKSpace;
 using Stubs;
 using UnityEngine;
 using Xunit;
@@ -12,6 +13,16 @@ public class StartTests
         Assert.True(stage.plane.gameObject.activeInHierarchy);
         Assert.Equal(GameState.Ready, stage.gameState);
         Assert.True(sm.ui.panel<GuidePanel>().gameObject.activeSelf);
+        Assert.Empty(Player.Errors);
+    });
+
+    [Fact]
+    public void NoPlaneExperimentKeepsTheListedPlanes() => Fresh.Run(static () =>
+    {
+        ABetterChoiceAPI.Missing.Add("plane");
+        var stage = Play.Boot();
+        Assert.Equal(5, FactorManager.Instance.planeList.Count);
+        Assert.True(stage.plane.gameObject.activeInHierarchy);
         Assert.Empty(Player.Errors);
     });
 }
