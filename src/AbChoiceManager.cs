@@ -92,9 +92,9 @@ public class AbChoiceManager
         Debug.Log(FactorManager.Instance.planes);
         // Reads defaultPlane from the plane experiment, with the listed string as the fallback
         // value, also when the SDK returns no plane experiment.
+        string fallback = "PlaneNode0_1|PlaneNode1|PlaneNode2|PlaneNode3|PlaneNode4";
         FactorManager.Instance.planes =
-            e?.GetStringValue("defaultPlane", "PlaneNode0_1|PlaneNode1|PlaneNode2|PlaneNode3|PlaneNode4")
-            ?? "PlaneNode0_1|PlaneNode1|PlaneNode2|PlaneNode3|PlaneNode4";
+            e?.GetStringValue("defaultPlane", fallback) ?? fallback;
         // planes is split on '|' in order: "A|B" gives ["A", "B"].
         FactorManager.Instance.planeList = FactorManager.Instance.planes.Split("|").ToList();
         Debug.Log(e);
