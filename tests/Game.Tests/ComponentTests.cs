@@ -12,7 +12,7 @@ using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 15: the library components.</summary>
+/// <summary>The library components.</summary>
 public class ComponentTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 2-4: a flight, its result, and reaching the end of the stage.</summary>
+/// <summary>A flight, its result, and reaching the end of the stage.</summary>
 public class FlightTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 15: the pure helpers.</summary>
+/// <summary>The pure helpers.</summary>
 public class LibraryTests
 {
     [Fact]

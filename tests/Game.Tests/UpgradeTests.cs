@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 5-7: upgrades, the speed boost in flight and the airdrop.</summary>
+/// <summary>Upgrades, the speed boost in flight and the airdrop.</summary>
 public class UpgradeTests
 {
     [Fact]
