@@ -21,7 +21,6 @@ public class CircleButton : MonoBehaviour
             present.SetActive(true);
             return;
         }
-        int result = gm.account.getcircleReward;
     }
     void ClickCircle()
     {

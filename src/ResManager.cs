@@ -130,7 +130,7 @@ public class ResManager : MonoBehaviour
     public void PreLoadAllAssets(string key)
     {
         // Only downloads dependencies into the cache; the handle releases itself when done.
-        var tmp=Addressables.DownloadDependenciesAsync(key, true);
+        Addressables.DownloadDependenciesAsync(key, true);
     }
     /// <summary>
     /// async void, so callers cannot await it and its errors do not reach them; it only loads and

@@ -181,8 +181,7 @@ public class StageItem : MonoBehaviour
                 bestDis.transform.position = pos;
                 flag_recordPoint.SetActive(true);
                 Debug.Log("场景加载flag_recordPoint22222" + (maxDis).ToString()+ "   dis   " + dis.ToString() + " gm.stage.bestDis  " + gm.stage.bestDis.ToString());
-                GameObject FXNewMax = await sm.pool.getItem("NewRecordFx");
-                GameObject fxGo = FXNewMax;
+                GameObject fxGo = await sm.pool.getItem("NewRecordFx");
                 fxGo.transform.SetParent(transform);
                 fxGo.transform.position = pos;
                 fxGo.GetComponent<ParticleSystem>().Play();
@@ -216,11 +215,9 @@ public class StageItem : MonoBehaviour
                 item.init(flag_disPoint.transform.position);
                 golds.Add(item);
             }
-            GameObject go2 = await sm.pool.getItem("FloatingText");
-            ft = go2;
+            ft = await sm.pool.getItem("FloatingText");
             ft.transform.SetParent(transform);
-            Vector3 p = flag_disPoint.transform.position;
-            ft.transform.position = p;
+            ft.transform.position = flag_disPoint.transform.position;
             ft.GetComponent<FloatingText>().init((int)(maxDis - dis));
 
             // The result panel waits 1.5 s so the flag, the floating text and the coins play
@@ -524,16 +521,14 @@ public class StageItem : MonoBehaviour
             // control returns at 2.5 s.
             upgreteFx = true;
             sm.ui.panel<GamePanel>().clickStartFalse();
-            GameObject fx1 = await sm.pool.getItem("PlaneUpgradeFx");
-            GameObject fx1Go = fx1;
+            GameObject fx1Go = await sm.pool.getItem("PlaneUpgradeFx");
             fx1Go.transform.SetParent(transform);
             fx1Go.transform.position = plane.upPos.transform.position;
             fx1Go.GetComponent<ParticleSystem>().Play();
             sm.delay.AddTimeTask(async () =>
             {
                 
-                GameObject go = await sm.pool.getItem("PlaneExFx");
-                GameObject fx2Go = go;
+                GameObject fx2Go = await sm.pool.getItem("PlaneExFx");
                 fx2Go.transform.SetParent(transform);
                 fx2Go.transform.position = plane.upPos.transform.position;
                 fx2Go.GetComponent<ParticleSystem>().Play();
@@ -612,12 +607,10 @@ public class StageItem : MonoBehaviour
         plane.gameObject.SetActive(false);
         sm.camera.setLine(true);
         upgreteFx = true;
-        GameObject go = await sm.pool.getItem("PlaneUpgradeFx");
-        GameObject fx1Go = go;
+        GameObject fx1Go = await sm.pool.getItem("PlaneUpgradeFx");
         fx1Go.transform.SetParent(transform);
         fx1Go.transform.position = line1.transform.position;
-        go = await sm.pool.getItem("PlaneUpgradeFx");
-        GameObject fx2Go = go;
+        GameObject fx2Go = await sm.pool.getItem("PlaneUpgradeFx");
         fx2Go.transform.SetParent(transform);
         fx2Go.transform.position = line2.transform.position;
         fx1Go.GetComponent<ParticleSystem>().Play();
@@ -634,8 +627,7 @@ public class StageItem : MonoBehaviour
             Vector3 disLine = linePos2.transform.position - linePos1.transform.position;
             for (int i = 0; i < 7; i++)
             {
-                GameObject go2 = await sm.pool.getItem("TierFx");
-                GameObject fx3Go = go2;
+                GameObject fx3Go = await sm.pool.getItem("TierFx");
                 fx3Go.transform.SetParent(transform);
                 // Seven bursts are placed at the sixths from linePos1 to linePos2, with both ends
                 // included.
