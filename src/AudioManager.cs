@@ -269,7 +269,7 @@ public class AudioManager : MonoBehaviour
         if (bgmAS)
         {
             bgmAS.Play();
-            bgmAS.volume = (float)gm.account.musicVolume;
+            bgmAS.volume = gm.account.musicVolume;
         }
     }
 }

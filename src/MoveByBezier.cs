@@ -76,7 +76,7 @@ public class MoveByBezier : MonoBehaviour
       // segments one after another.
       sm.tween.AddTweenPos(this.transform, true, this.LinePathPosArr[this.itemMoveIndex],
           this.perPointMoveTime,
-          (Action)(() => this.itemMoveByParabolaLocal()));
+          () => this.itemMoveByParabolaLocal());
     }
   }
 
@@ -96,7 +96,7 @@ public class MoveByBezier : MonoBehaviour
       // false selects world position, otherwise the same as the local version.
       sm.tween.AddTweenPos(this.transform, false, this.LinePathPosArr[this.itemMoveIndex],
           this.perPointMoveTime,
-          (Action)(() => this.itemMoveByParabolaWorld()));
+          () => this.itemMoveByParabolaWorld());
     }
   }
 
@@ -109,11 +109,11 @@ public class MoveByBezier : MonoBehaviour
   {
     LinePathPosArr = sm.pool.GetListV3();
     linePathCount = lineCountNum;
-    perPointMoveTime = alltime / (float)lineCountNum;
+    perPointMoveTime = alltime / lineCountNum;
     itemMoveIndex = -1;
     for (int index = 0; index < linePathCount; ++index)
     {
-      float t = (float)(index + 1) / (float)linePathCount;
+      float t = (float)(index + 1) / linePathCount;
       LinePathPosArr.Add(SMTool.GetBezierPoint(t, startPos, offsetPos, endPos));
     }
 
@@ -156,7 +156,7 @@ public class MoveByBezier : MonoBehaviour
       this.moveTween = this.transform.DOLocalMove(this.LinePathPosArr[this.itemMoveIndex],
               this.perPointMoveTime)
           .SetEase(Ease.Linear)
-          .OnComplete((TweenCallback)(() => this.itemMoveByParabolaLocal_tween()));
+          .OnComplete(() => this.itemMoveByParabolaLocal_tween());
     }
   }
 
@@ -180,7 +180,7 @@ public class MoveByBezier : MonoBehaviour
       this.moveTween = this.transform.DOMove(this.LinePathPosArr[this.itemMoveIndex],
               this.perPointMoveTime)
           .SetEase(Ease.Linear)
-          .OnComplete((TweenCallback)(() => this.itemMoveByParabolaWorld_tween()));
+          .OnComplete(() => this.itemMoveByParabolaWorld_tween());
     }
   }
 }

@@ -30,7 +30,7 @@ public class PlayerDataManager : BaseDataManager
 
         var list = gm.tbl.cfg.GetitemList();
         playerSaveDataAll = baseData as PlayerSaveDataAll;
-        var d = (baseData as PlayerSaveDataAll)?.playerSaves;
+        var d = playerSaveDataAll?.playerSaves;
         // One entry per configured item; saved ids missing from the item table are dropped on the
         // next save.
         foreach (var t in list)

@@ -48,11 +48,11 @@ public class SMMath
     }
     else if (n < 1000000)
     {
-      str = Math.Round((double)(n / 1000f), r) + "K";
+      str = Math.Round(n / 1000f, r) + "K";
     }
     else
     {
-      str = Math.Round((double)(n / 1000000f), r) + "M";
+      str = Math.Round(n / 1000000f, r) + "M";
     }
 
     return str;
@@ -61,17 +61,17 @@ public class SMMath
   public static string numToStrKM(float n, int r = 1)
   {
     string str;
-    if ((double)n < 1000.0)
+    if (n < 1000.0)
     {
-      str = Math.Round((double)n, r).ToString();
+      str = Math.Round(n, r).ToString();
     }
-    else if ((double)n < 1000000.0)
+    else if (n < 1000000.0)
     {
-      str = Math.Round((double)(n / 1000f), r) + "K";
+      str = Math.Round(n / 1000f, r) + "K";
     }
     else
     {
-      str = Math.Round((double)(n / 1000000f), r) + "M";
+      str = Math.Round(n / 1000000f, r) + "M";
     }
 
     return str;
@@ -105,17 +105,17 @@ public class SMMath
     }
     else if (n < 1000000L)
     {
-      str1 = Math.Round((double)(n / 1000f), r) + SMMath.NumPostfix[1 + num1];
+      str1 = Math.Round(n / 1000f, r) + SMMath.NumPostfix[1 + num1];
     }
     else if (n < 1000000000L)
     {
-      str1 = Math.Round((double)(n / 1000000f), r) + SMMath.NumPostfix[2 + num1];
+      str1 = Math.Round(n / 1000000f, r) + SMMath.NumPostfix[2 + num1];
     }
     else
     {
       // Values of a billion and over are divided as float, so large longs lose precision before
       // rounding. If unit is near the end of the table, 3 + num1 can exceed 14 and throw.
-      double num2 = Math.Round((double)(n / 1E+09f), r);
+      double num2 = Math.Round(n / 1E+09f, r);
       string str2 = SMMath.NumPostfix[3 + num1];
       str1 = num2 + str2;
     }
@@ -160,8 +160,8 @@ public class SMMath
     // The dot product is divided by both lengths to get the angle between them, clamped to
     // [-1, 1] so rounding on parallel vectors can't leave Acos's range. A zero-length input gives
     // NaN here.
-    float angle = (float)Math.Acos(Math.Clamp((double)(System.Numerics.Vector3.Dot(v1, v1Rotated) /
-        (v1.Length() * v1Rotated.Length())), -1, 1));
+    float angle = (float)Math.Acos(Math.Clamp(System.Numerics.Vector3.Dot(v1, v1Rotated) /
+        (v1.Length() * v1Rotated.Length()), -1, 1));
     return Matrix4x4.CreateFromQuaternion(Quaternion.CreateFromAxisAngle(axis, angle));
   }
 }

@@ -65,7 +65,7 @@ public class SMResAni
     float curAngel3 = 0f;
     // Mirrors the angle depending on which side the target is on, so the scatter offsets bulge
     // away from the flight direction.
-    if ((double)this.startPos.x <= (double)this.endPos.x)
+    if (this.startPos.x <= this.endPos.x)
       curAngel3 = 90f - angel3;
     else
       curAngel3 = 90f + angel3;
@@ -103,13 +103,13 @@ public class SMResAni
       float angel = SMRand.randFloat(num1 - 30f, num1 + 30f);
       int r = SMRand.randInt(7, 15);
       float f = 0.01745329f * angel;
-      float num2 = this.startPos.x + (float)r * Mathf.Sin(f);
-      float num3 = this.startPos.y + (float)r * Mathf.Cos(f);
+      float num2 = this.startPos.x + r * Mathf.Sin(f);
+      float num3 = this.startPos.y + r * Mathf.Cos(f);
       Vector3 offsetPos = new Vector3(num2, num3, 0.0f);
       go.transform.position = this.startPos;
       int addcount = resItemCountOne[i];
       // Each later icon takes 0.03 seconds longer, so they arrive staggered.
-      float time = 1f + (float)i * 0.03f;
+      float time = 1f + i * 0.03f;
 
       //用二阶贝塞尔曲线创建点位，让物体分批飘向UI位置
       MoveByBezier component = go.GetComponent<MoveByBezier>();
@@ -119,7 +119,7 @@ public class SMResAni
       }
 
       component.initWorldPos_tween(this.startPos, this.endPos, offsetPos, time, 10,
-          (Action)(() =>
+          () =>
           {
             this.curCount += addcount;
             // The grant runs once, after every icon's path has completed. isaddRes guards against
@@ -129,7 +129,7 @@ public class SMResAni
               gm.playerData.AddItem(this.itemId, this.addCount);
               isaddRes = false;
             }
-          }));
+          });
 
       //每一个物体的运动轨迹表现
       sm.tween.AddTweenSacle(go.transform, true, new Vector3(1.3f, 1.3f, 1.3f), time * 0.33f,

@@ -199,7 +199,7 @@ public class StageItem : MonoBehaviour
             // amount scaled by the Income buff and floored at 0. For example, 137 flown at 1.5 gives
             // 137 and 206.
             int reward = (int)(maxDis - dis);
-            int extraReward = (int)Math.Round((double)(reward * gm.buff.getValue(BuffType.Income)));
+            int extraReward = (int)Math.Round(reward * gm.buff.getValue(BuffType.Income));
 
             if (extraReward < 0)
             {
@@ -661,7 +661,7 @@ public class StageItem : MonoBehaviour
         dir = linePos1.transform.position + linePos2.transform.position - hitPos;
         // The pull is expressed as a percentage of 34 units along z. The rope sound plays once per
         // multiple of 20, for example at 40 out of 34*0.4=13.6.
-        tmpDis = (int)Math.Round((double)(dir.z / 34 * 100));
+        tmpDis = (int)Math.Round(dir.z / 34 * 100);
         if (tmpDis != 0 && tmpDis%20 == 0 && !soundCount.Contains(tmpDis))
         {
             sm.audio.playSound("rope", true);

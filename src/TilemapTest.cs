@@ -87,7 +87,7 @@ public class TilemapTest : MonoBehaviour
                     for (int k = 0; k <ary.Count; k++)
                     {
                         JsonData jsonData = ary[k];
-                        GameObject g = (GameObject)Instantiate(node);
+                        GameObject g = Instantiate(node);
                         g.transform.SetParent(parent.transform);
                         g.transform.position =
                             tilemap.CellToWorld(new Vector3Int((int)jsonData["X"], (int)jsonData["Y"], 0));
