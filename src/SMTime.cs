@@ -13,15 +13,15 @@ public class SMTime
 
 	public static long now()
     {
-		// Ticks are 100 ns, so dividing by 10^7 gives whole seconds since year 1 in local time.
-		return DateTime.Now.Ticks /10000000;
+		// Whole seconds since year 1, in local time.
+		return DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
     }
 	
 	public static int nowInt()
 	{
 		// Seconds since 1970 in local time: seconds since year 1 (around 6×10^10) do not fit in an
 		// int.
-		return (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) /10000000);
+		return (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond);
 	}
 	
 	public static float getCurTimeMS()
