@@ -83,44 +83,42 @@ public class SMMath
   /// </summary>
   public static string numToStrKM1(long n, int r, string unit)
   {
-    string str1 = "";
-    int num1 = 0;
-    // An unknown unit leaves num1 at 0, which means no suffix.
+    string str = "";
+    int unitIndex = 0;
+    // An unknown unit leaves unitIndex at 0, which means no suffix.
     for (int index = 0; index < SMMath.NumPostfix.Length; ++index)
     {
       if (SMMath.NumPostfix[index] == unit)
       {
-        num1 = index;
+        unitIndex = index;
         break;
       }
     }
 
     if (n == 0L)
     {
-      str1 = n.ToString();
+      str = n.ToString();
     }
     else if (n < 1000L)
     {
-      str1 = n + SMMath.NumPostfix[num1];
+      str = n + SMMath.NumPostfix[unitIndex];
     }
     else if (n < 1000000L)
     {
-      str1 = Math.Round(n / 1000f, r) + SMMath.NumPostfix[1 + num1];
+      str = Math.Round(n / 1000f, r) + SMMath.NumPostfix[1 + unitIndex];
     }
     else if (n < 1000000000L)
     {
-      str1 = Math.Round(n / 1000000f, r) + SMMath.NumPostfix[2 + num1];
+      str = Math.Round(n / 1000000f, r) + SMMath.NumPostfix[2 + unitIndex];
     }
     else
     {
       // Values of a billion and over are divided as float, so large longs lose precision before
-      // rounding. If unit is near the end of the table, 3 + num1 can exceed 14 and throw.
-      double num2 = Math.Round(n / 1E+09f, r);
-      string str2 = SMMath.NumPostfix[3 + num1];
-      str1 = num2 + str2;
+      // rounding. If unit is near the end of the table, 3 + unitIndex can exceed 14 and throw.
+      str = Math.Round(n / 1E+09f, r) + SMMath.NumPostfix[3 + unitIndex];
     }
 
-    return str1;
+    return str;
   }
 
   public static int Vector2IntToInt(Vector2Int vector2)

@@ -92,10 +92,10 @@ public class SMRand
     {
         var itemArr = new List<T>();
         var weightArr = new List<int>();
-        foreach (var VARIABLE in itemDic.Keys)
+        foreach (var key in itemDic.Keys)
         {
-            itemArr.Add(VARIABLE);
-            weightArr.Add(itemDic[VARIABLE]);
+            itemArr.Add(key);
+            weightArr.Add(itemDic[key]);
         }
 
         return randWeight(itemArr, weightArr);

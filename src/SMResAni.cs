@@ -99,13 +99,13 @@ public class SMResAni
       go.transform.localScale = Vector3.one;
       // Picks a control point 7 to 14 units from the start at a random angle within ±30 degrees,
       // which spreads the icons.
-      float num1 = -curAngel3 - 90f;
-      float angel = SMRand.randFloat(num1 - 30f, num1 + 30f);
+      float centerAngle = -curAngel3 - 90f;
+      float angel = SMRand.randFloat(centerAngle - 30f, centerAngle + 30f);
       int r = SMRand.randInt(7, 15);
-      float f = 0.01745329f * angel;
-      float num2 = this.startPos.x + r * Mathf.Sin(f);
-      float num3 = this.startPos.y + r * Mathf.Cos(f);
-      Vector3 offsetPos = new Vector3(num2, num3, 0.0f);
+      float radian = 0.01745329f * angel;
+      float offsetX = this.startPos.x + r * Mathf.Sin(radian);
+      float offsetY = this.startPos.y + r * Mathf.Cos(radian);
+      Vector3 offsetPos = new Vector3(offsetX, offsetY, 0.0f);
       go.transform.position = this.startPos;
       int addcount = resItemCountOne[i];
       // Each later icon takes 0.03 seconds longer, so they arrive staggered.

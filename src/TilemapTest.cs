@@ -35,9 +35,9 @@ public class TilemapTest : MonoBehaviour
         Dictionary<string, string> preFabNameDic = new Dictionary<string, string>();
 
         int n = 0;
-        foreach (var VARIABLE in fileNames)
+        foreach (var fileName in fileNames)
         {
-            string str = VARIABLE.Replace("\\",@"/");
+            string str = fileName.Replace("\\",@"/");
 
             str = str.Replace(".prefab",string.Empty);
             // Cuts the path down to one under Resources/ with no extension, which is the form
@@ -58,9 +58,9 @@ public class TilemapTest : MonoBehaviour
         for (int j = 0; j < fogs.Count; j++)
         {
             IDictionary dic = fogs[j]["Pieces"];
-            foreach (string VARIABLE in dic.Keys)
+            foreach (string pieceName in dic.Keys)
             {
-                string key = VARIABLE;
+                string key = pieceName;
                 // A "Fake" piece uses its base prefab. For example "RockFake" becomes "RockPiece".
                 if (key.EndsWith("Fake"))
                 {
@@ -71,7 +71,7 @@ public class TilemapTest : MonoBehaviour
                 if (preFabNameDic.ContainsKey(key))
                 {
                     string name = preFabNameDic[key];
-                    JsonData ary = (JsonData) dic[VARIABLE];
+                    JsonData ary = (JsonData) dic[pieceName];
                 
                     for (int k = 0; k <ary.Count; k++)
                     {
@@ -83,7 +83,7 @@ public class TilemapTest : MonoBehaviour
                 }
                 else
                 {
-                    JsonData ary = (JsonData) dic[VARIABLE];
+                    JsonData ary = (JsonData) dic[pieceName];
                     for (int k = 0; k <ary.Count; k++)
                     {
                         JsonData jsonData = ary[k];
@@ -117,14 +117,14 @@ public class TilemapTest : MonoBehaviour
     public static void GetFileGame(string name)
     {
         string[] files = Directory.GetFiles(Application.dataPath + "/Resources/" + name);
-        foreach (var VARIABLE in files)
+        foreach (var file in files)
         {
-            if(VARIABLE.EndsWith(".meta"))
+            if(file.EndsWith(".meta"))
                 continue;
-            string key = VARIABLE.Replace(Application.dataPath, string.Empty);
+            string key = file.Replace(Application.dataPath, string.Empty);
 
             key = key.Replace("/Resources/" + name + "/", string.Empty);
-            key = key.Replace(Path.GetExtension(VARIABLE),string.Empty);
+            key = key.Replace(Path.GetExtension(file),string.Empty);
             Instantiate(Resources.Load(name + "/" + key));
             print(key);
 
